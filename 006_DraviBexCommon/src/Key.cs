@@ -19,6 +19,7 @@ namespace DraviBex.Common
         public const string GoogleSyncAtTimeInterval = "GoogleSyncAtTimeInterval";
         public const string Language = "Language";
         public const string License = "License";
+        public const string LicenseServerUrl = "LicenseServerUrl";
         public const string OutlookCalendarFolderFromGoogle = "OutlookCalendarFolderFromGoogle";
         public const string OutlookCalendarFoldersToGoogle = "OutlookCalendarFoldersToGoogle";
         public const string SynchronizeCalEnable = "SynchronizeCalEnable";
