@@ -7,6 +7,7 @@ using Microsoft.Office.Core;
 using System.Deployment.Application;
 using System.Windows.Forms;
 using DraviBex.Common;
+using DraviBex.Common.Web;
 using DraviBex;
 using DraviBex.Forms;
 using Microsoft.Office.Interop.Outlook;
@@ -71,7 +72,7 @@ namespace DraviBexOutlook2013
                         break;
                 }
             }
-            _ribbonBar.SetLanguage(language);
+            _ribbonBar.SetLanguage(new TextResources(language));
 
             // !!! Setting has to be before Register event, because OnAboutBox is used to create licensekey at Settings if not found
             _ribbonBar.Settings = _Settings;

@@ -10,6 +10,7 @@ namespace DraviBex.Common
         public const string EasyConfigurationCalendar = "EasyConfigurationCalendar";
         public const string EasyConfigurationContact = "EasyConfigurationContact";
         public const string EasyConfigurationGoogleContact = "EasyConfigurationGoogleContact";
+        public const string EasyConfigurationGoogleCalendars = "EasyConfigurationGoogleCalendars";
         public const string Feature16 = "Feature16";
         public const string GoogleCalendarFromOutlook = "GoogleCalendarFromOutlook";
         public const string GoogleCalendarsToOutlook = "GoogleCalendarsToOutlook";

@@ -1,0 +1,23 @@
+// The fields ThisAddIn.4.cs uses; the other versions of the add-in class, left out of the build, declared them.
+using System;
+using System.Collections.Generic;
+using DraviBex.Common;
+
+namespace DraviBexOutlook2013
+{
+    public partial class ThisAddIn
+    {
+        internal Microsoft.Office.Interop.Outlook.Application Application;
+        internal Microsoft.Office.Tools.CustomTaskPaneCollection CustomTaskPanes;
+        private object missing;
+        private Settings _Settings;
+        private List<string> _TextResources;
+        private TimeZoneInfo AppTimeZoneInfo;
+        private bool isSyncNow = false;
+        private bool syncCalendarComplete = false;
+        private bool syncContactsComplete = false;
+        private int timer = 0;
+        private bool googleSyncAtStartupDone = false;
+        private Ribbon_Bar _ribbonBar;
+    }
+}
