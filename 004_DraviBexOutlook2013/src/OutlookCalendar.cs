@@ -339,7 +339,7 @@ namespace DraviBex.Outlook2013
                         {
                             result.Add(newItem);
                         }
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(item);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(item)) System.Runtime.InteropServices.Marshal.ReleaseComObject(item);
                     }
                     catch (System.Runtime.InteropServices.COMException comE)
                     {

@@ -1198,6 +1198,8 @@ namespace DraviBex
         {
             index += 5;
 
+            if (index > maxIndex) index = maxIndex;
+
             int step = 10;
 
             if (maxIndex > 100) step = maxIndex / 100;
