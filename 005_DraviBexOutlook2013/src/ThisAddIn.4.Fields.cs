@@ -1,4 +1,5 @@
-// The fields ThisAddIn.4.cs uses; the other versions of the add-in class, left out of the build, declared them.
+// The fields ThisAddIn.4.cs uses (the other versions of the add-in class, left out of the build, declared them),
+// and the one Globals.ThisAddIn uses (VSTO generates it).
 using System;
 using System.Collections.Generic;
 using DraviBex.Common;
@@ -19,5 +20,10 @@ namespace DraviBexOutlook2013
         private int timer = 0;
         private bool googleSyncAtStartupDone = false;
         private Ribbon_Bar _ribbonBar;
+    }
+
+    internal sealed partial class Globals
+    {
+        private static ThisAddIn _ThisAddIn;
     }
 }
