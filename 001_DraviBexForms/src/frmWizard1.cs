@@ -99,7 +99,11 @@ namespace DraviBex.Forms
             page50.GoogleCalendarFromOutlook = _Settings.GetString(Key.GoogleCalendarFromOutlook, string.Empty);
             page50.GoogleCalendarsToOutlook = GetValues(Key.GoogleCalendarsToOutlook);
             page50.EasyConfigurationGoogleCalendars = _Settings.GetBool(Key.EasyConfigurationGoogleCalendars, true);
+        }
 
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
             ShowPage(0);
         }
 
