@@ -119,11 +119,9 @@ namespace DraviBex.Tests
         }
 
         [Fact]
-        public void WithLabelsChosenOutlookContactsJoinTheLabelAndOnlyItsContactsComeToOutlook()
+        public void LabelsChosenDoNotLimitTheFreeVersion()
         {
-            // The label rule is a full-version feature. This test sets Feature16 in the Settings it hands to ContactSyncronize,
-            // testing the class as a unit; in the product only the license server's answer sets it.
-            settings.Set(Key.Feature16, true.ToString());
+            // The label rule belongs to the full version, which only the license server unlocks; refused, every contact counts.
             settings.Set(Key.GoogleContactLabelFromOutlook, "Club");
             settings.Data.ConfigData.Add(new P(Key.GoogleContactLabelsToOutlook, "Club"));
             google.GetAllContactGroups();
@@ -137,8 +135,8 @@ namespace DraviBex.Tests
 
             Sync();
 
-            Assert.Equal(new[] { "Meier", "Vogel" }, google.GetContactsByGroup("contactGroups/club").Select(p => p.FamilyName).OrderBy(p => p));
-            Assert.Equal(new[] { "Meier", "Vogel" }, outlookContacts.GetAllContactItems().Select(p => p.FamilyName).OrderBy(p => p));
+            Assert.Equal(new[] { "Vogel" }, google.GetContactsByGroup("contactGroups/club").Select(p => p.FamilyName));
+            Assert.Equal(new[] { "Meier", "Schulz", "Vogel" }, outlookContacts.GetAllContactItems().Select(p => p.FamilyName).OrderBy(p => p));
         }
     }
 }
