@@ -1,11 +1,8 @@
 using DraviBex.Common;
 using Google.Apis.Auth.OAuth2;
-using Google.Apis.Auth.OAuth2.Requests;
-using Google.Apis.Auth.OAuth2.Responses;
 using Google.Apis.Util.Store;
 using System;
 using System.Threading;
-using System.Threading.Tasks;
 
 namespace DraviBex.GoogleHandler
 {
@@ -32,7 +29,7 @@ namespace DraviBex.GoogleHandler
             try
             {
                 return GoogleWebAuthorizationBroker.AuthorizeAsync(new ClientSecrets { ClientId = ClientId, ClientSecret = ClientSecret }, Scopes, account,
-                    CancellationToken.None, new FileDataStore(UserTokenFolder, true), new StoredTokenOnlyCodeReceiver()).Result;
+                    CancellationToken.None, new FileDataStore(UserTokenFolder, true)).Result;
             }
             catch (Exception ex)
             {
@@ -40,20 +37,6 @@ namespace DraviBex.GoogleHandler
             }
 
             return null;
-        }
-
-        /// <summary>
-        /// The browser sign-in at Google is not rebuilt here (stubs/GoogleSignIn stores a token instead):
-        /// without a stored token the sign-in is answered at once as declined, never waiting on a browser.
-        /// </summary>
-        private class StoredTokenOnlyCodeReceiver : ICodeReceiver
-        {
-            public string RedirectUri => "http://127.0.0.1/authorize/";
-
-            public Task<AuthorizationCodeResponseUrl> ReceiveCodeAsync(AuthorizationCodeRequestUrl url, CancellationToken taskCancellationToken)
-            {
-                return Task.FromResult(new AuthorizationCodeResponseUrl { Error = "access_denied", ErrorDescription = "No stored token: sign in with stubs/GoogleSignIn." });
-            }
         }
     }
 }
