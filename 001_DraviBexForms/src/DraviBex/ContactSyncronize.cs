@@ -4,7 +4,6 @@ using DraviBex.Common;
 using DraviBex.GoogleHandler;
 using DraviBex.Outlook2013;
 using DraviBex.Forms;
-using Microsoft.Office.Core;
 
 namespace DraviBex
 {
@@ -23,19 +22,7 @@ namespace DraviBex
 
         public ContactSyncronize(Microsoft.Office.Interop.Outlook.Application application, Settings settings)
         {
-            string CurrentLanguage = "en";
-            switch (application.LanguageSettings.get_LanguageID(MsoAppLanguageID.msoLanguageIDUI))
-            {
-                case 1031:
-                    CurrentLanguage = "de";
-                    break;
-                case 1033:
-                default:
-                    CurrentLanguage = "en";
-                    break;
-            }
-
-            _TextResources = new TextResources(CurrentLanguage);
+            _TextResources = frmWizard1.GetTextResources(application);
 
             Settings = settings;
             _Application = application;
