@@ -16,23 +16,20 @@ namespace DraviBex.Forms
 
         public int Result = 0;
 
-        TextResources _TextResources = null;
-        private System.ComponentModel.IContainer components = null;
-
         public AboutBox(Microsoft.Office.Interop.Outlook.Application application, Settings settings)
         {
-            _TextResources = frmWizard1.GetTextResources(application);
+            TextResources textResources = frmWizard1.GetTextResources(application);
             InitializeComponent();
-            this.Text = _TextResources.GetTextResource("AboutBox_Caption");
-            this.lblProduct.Text = _TextResources.GetTextResource("AboutBox_Product");
-            this.lblVersion.Text = _TextResources.GetTextResource("AboutBox_Version") + " " + Assembly.GetExecutingAssembly().GetName().Version.ToString() + "NP";
-            this.lblAppID.Text = _TextResources.GetTextResource("AboutBox_AppID") + " " + settings.GetString(Key.License, string.Empty);
+            this.Text = textResources.GetTextResource("AboutBox_Caption");
+            this.lblProduct.Text = textResources.GetTextResource("AboutBox_Product");
+            this.lblVersion.Text = textResources.GetTextResource("AboutBox_Version") + " " + Assembly.GetExecutingAssembly().GetName().Version.ToString() + "NP";
+            this.lblAppID.Text = textResources.GetTextResource("AboutBox_AppID") + " " + settings.GetString(Key.License, string.Empty);
             if (settings.GetBool(Key.Feature16, false))
-                this.lblEdition.Text = _TextResources.GetTextResource("AboutBox_FullVersion");
+                this.lblEdition.Text = textResources.GetTextResource("AboutBox_FullVersion");
             else
-                this.lblEdition.Text = _TextResources.GetTextResource("AboutBox_FreeVersion");
-            this.btnRequestLicense.Text = _TextResources.GetTextResource("AboutBox_RequestLicense");
-            this.btnClose.Text = _TextResources.GetTextResource("AboutBox_Close");
+                this.lblEdition.Text = textResources.GetTextResource("AboutBox_FreeVersion");
+            this.btnRequestLicense.Text = textResources.GetTextResource("AboutBox_RequestLicense");
+            this.btnClose.Text = textResources.GetTextResource("AboutBox_Close");
         }
 
         private void btnRequestLicense_Click(object sender, EventArgs e)
@@ -43,17 +40,7 @@ namespace DraviBex.Forms
 
         private void btnClose_Click(object sender, EventArgs e)
         {
-            Result = 0;
             this.Close();
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && (components != null))
-            {
-                components.Dispose();
-            }
-            base.Dispose(disposing);
         }
 
         private void InitializeComponent()

@@ -9,7 +9,6 @@ namespace DraviBex.Forms
         LinkLabel lblLink;
         Button btnButton1;
         string _LinkUrl = string.Empty;
-        private System.ComponentModel.IContainer components = null;
 
         public frmMessageBox(string caption, string message, string linkText, string linkUrl, string button1Text,
             bool button2, string button2Text, bool button3, string button3Text)
@@ -36,15 +35,6 @@ namespace DraviBex.Forms
         private void btnButton1_Click(object sender, EventArgs e)
         {
             this.Close();
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && (components != null))
-            {
-                components.Dispose();
-            }
-            base.Dispose(disposing);
         }
 
         private void InitializeComponent()

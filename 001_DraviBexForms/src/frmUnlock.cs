@@ -14,19 +14,16 @@ namespace DraviBex.Forms
 
         public int Result = 0;
 
-        TextResources _TextResources = null;
-        private System.ComponentModel.IContainer components = null;
-
         public frmUnlock(Settings settings, Microsoft.Office.Interop.Outlook.Application application)
         {
-            _TextResources = frmWizard1.GetTextResources(application);
+            TextResources textResources = frmWizard1.GetTextResources(application);
             InitializeComponent();
-            this.Text = _TextResources.GetTextResource("frmUnlock_Caption");
-            this.label1.Text = _TextResources.GetTextResource("frmUnlock_Text1");
-            this.label2.Text = _TextResources.GetTextResource("frmUnlock_AppID");
+            this.Text = textResources.GetTextResource("frmUnlock_Caption");
+            this.label1.Text = textResources.GetTextResource("frmUnlock_Text1");
+            this.label2.Text = textResources.GetTextResource("frmUnlock_AppID");
             this.txtAppID.Text = settings.GetString(Key.License, string.Empty);
-            this.btnRequest.Text = _TextResources.GetTextResource("frmUnlock_Request");
-            this.btnCancel.Text = _TextResources.GetTextResource("frmUnlock_Cancel");
+            this.btnRequest.Text = textResources.GetTextResource("frmUnlock_Request");
+            this.btnCancel.Text = textResources.GetTextResource("frmUnlock_Cancel");
         }
 
         private void btnRequest_Click(object sender, EventArgs e)
@@ -37,17 +34,7 @@ namespace DraviBex.Forms
 
         private void btnCancel_Click(object sender, EventArgs e)
         {
-            Result = 0;
             this.Close();
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && (components != null))
-            {
-                components.Dispose();
-            }
-            base.Dispose(disposing);
         }
 
         private void InitializeComponent()

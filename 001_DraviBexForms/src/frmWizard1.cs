@@ -35,8 +35,6 @@ namespace DraviBex.Forms
         List<Form> pages = new List<Form>();
         int pageIndex = 0;
 
-        private System.ComponentModel.IContainer components = null;
-
         public frmWizard1(Outlook.Application application, Settings settings)
         {
             _Application = application;
@@ -109,18 +107,7 @@ namespace DraviBex.Forms
 
         internal static TextResources GetTextResources(Outlook.Application application)
         {
-            string CurrentLanguage = "en";
-            switch (application.LanguageSettings.get_LanguageID(MsoAppLanguageID.msoLanguageIDUI))
-            {
-                case 1031:
-                    CurrentLanguage = "de";
-                    break;
-                case 1033:
-                default:
-                    CurrentLanguage = "en";
-                    break;
-            }
-            return new TextResources(CurrentLanguage);
+            return new TextResources(application.LanguageSettings.get_LanguageID(MsoAppLanguageID.msoLanguageIDUI) == 1031 ? "de" : "en");
         }
 
         List<string> GetValues(string key)
@@ -338,23 +325,12 @@ namespace DraviBex.Forms
             Logging.Add(null, "frmWizard1::btnFinish_Click()", "Configuration saved.", "Account: " + _Settings.Data.GoogleAccount, MessageType.Information);
             Logging.WriteLogFile();
 
-            Result = 0;
             this.Close();
         }
 
         private void btnCancel_Click(object sender, EventArgs e)
         {
-            Result = 0;
             this.Close();
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && (components != null))
-            {
-                components.Dispose();
-            }
-            base.Dispose(disposing);
         }
 
         private void InitializeComponent()

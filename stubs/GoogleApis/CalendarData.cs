@@ -38,7 +38,6 @@ namespace Google.Apis.Calendar.v3.Data
         public EventDateTime End { get; set; }
         public IList<string> Recurrence { get; set; }
         public RemindersData Reminders { get; set; }
-        public string CreatedRaw { get; set; }
         public string UpdatedRaw { get; set; }
 
         [JsonIgnore]

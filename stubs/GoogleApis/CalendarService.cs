@@ -41,6 +41,19 @@ namespace Google.Apis.Calendar.v3
             return calendar;
         }
 
+        /// <summary>The stored copy of an event sent in: "confirmed" and the calendar's reminders unless it says otherwise.</summary>
+        internal static Event Stored(AccountData data, Event body)
+        {
+            Event stored = GoogleStore.Clone(body);
+            if (stored.Status == null) stored.Status = "confirmed";
+            if (stored.Reminders == null) stored.Reminders = new Event.RemindersData { UseDefault = true };
+            Touch(data, stored);
+            return stored;
+        }
+
+        /// <summary>A change: Updated moves on.</summary>
+        internal static void Touch(AccountData data, Event e) => e.UpdatedRaw = data.NextChange().ToString("yyyy-MM-dd'T'HH:mm:ss.fff'Z'", CultureInfo.InvariantCulture);
+
         internal static Event Find(AccountData data, CalendarListEntry calendar, string eventId)
         {
             Event found = data.Events[calendar.Id].Find(e => e.Id == eventId);
@@ -154,11 +167,8 @@ namespace Google.Apis.Calendar.v3
             public Event Execute() => service.Run(true, (data, account) =>
             {
                 CalendarListEntry calendar = CalendarService.Calendar(data, account, calendarId, true);
-                Event created = GoogleStore.Clone(body);
+                Event created = CalendarService.Stored(data, body);
                 created.Id = Guid.NewGuid().ToString("N");
-                if (created.Status == null) created.Status = "confirmed";
-                if (created.Reminders == null) created.Reminders = new Event.RemindersData { UseDefault = true };
-                created.CreatedRaw = created.UpdatedRaw = data.NextChange().ToString("yyyy-MM-dd'T'HH:mm:ss.fff'Z'", CultureInfo.InvariantCulture);
                 data.Events[calendar.Id].Add(created);
                 return created;
             });
@@ -179,12 +189,8 @@ namespace Google.Apis.Calendar.v3
             {
                 CalendarListEntry calendar = CalendarService.Calendar(data, account, calendarId, true);
                 Event old = CalendarService.Find(data, calendar, eventId);
-                Event updated = GoogleStore.Clone(body);
+                Event updated = CalendarService.Stored(data, body);
                 updated.Id = old.Id;
-                updated.CreatedRaw = old.CreatedRaw;
-                if (updated.Status == null) updated.Status = "confirmed";
-                if (updated.Reminders == null) updated.Reminders = new Event.RemindersData { UseDefault = true };
-                updated.UpdatedRaw = data.NextChange().ToString("yyyy-MM-dd'T'HH:mm:ss.fff'Z'", CultureInfo.InvariantCulture);
                 List<Event> events = data.Events[calendar.Id];
                 events[events.IndexOf(old)] = updated;
                 return updated;
@@ -204,7 +210,7 @@ namespace Google.Apis.Calendar.v3
                 Event deleted = CalendarService.Find(data, CalendarService.Calendar(data, account, calendarId, true), eventId);
                 if (deleted.Status == "cancelled") throw CalendarService.Error(HttpStatusCode.Gone, "deleted", "Resource has been deleted");
                 deleted.Status = "cancelled";
-                deleted.UpdatedRaw = data.NextChange().ToString("yyyy-MM-dd'T'HH:mm:ss.fff'Z'", CultureInfo.InvariantCulture);
+                CalendarService.Touch(data, deleted);
                 return string.Empty;
             });
         }

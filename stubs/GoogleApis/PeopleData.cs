@@ -25,8 +25,6 @@ namespace Google.Apis.PeopleService.v1.Data
 
     public class Source
     {
-        public string Type { get; set; }
-        public string Id { get; set; }
         public string UpdateTimeRaw { get; set; }
     }
 
@@ -98,7 +96,6 @@ namespace Google.Apis.PeopleService.v1.Data
 
     public class PersonResponse
     {
-        public string RequestedResourceName { get; set; }
         public Person Person { get; set; }
     }
 
@@ -108,7 +105,6 @@ namespace Google.Apis.PeopleService.v1.Data
         public string Name { get; set; }
         public string FormattedName { get; set; }
         public string GroupType { get; set; }
-        public int? MemberCount { get; set; }
         public IList<string> MemberResourceNames { get; set; }
     }
 
@@ -125,7 +121,6 @@ namespace Google.Apis.PeopleService.v1.Data
 
     public class ModifyContactGroupMembersResponse
     {
-        public IList<string> NotFoundResourceNames { get; set; }
     }
 
     public class Empty

@@ -76,7 +76,7 @@ namespace Google.Apis.PeopleService.v1
                 name.DisplayName = (name.GivenName + " " + name.FamilyName).Trim();
             person.Metadata = new PersonMetadata
             {
-                Sources = new List<Source> { new Source { Type = "CONTACT", Id = person.ResourceName.Substring(8), UpdateTimeRaw = now.ToString("yyyy-MM-dd'T'HH:mm:ss.ffffff'Z'", CultureInfo.InvariantCulture) } }
+                Sources = new List<Source> { new Source { UpdateTimeRaw = now.ToString("yyyy-MM-dd'T'HH:mm:ss.ffffff'Z'", CultureInfo.InvariantCulture) } }
             };
         }
     }
@@ -108,15 +108,13 @@ namespace Google.Apis.PeopleService.v1
                 public ListRequest(PeopleServiceService service, string resourceName) { this.service = service; }
 
                 public string PageToken { get; set; }
-                /// <summary>People per page: Google's default 100, at most 1000.</summary>
-                public int? PageSize { get; set; }
                 public string RequestMaskIncludeField { get; set; }
 
-                /// <summary>The contacts, least recently changed first, one page at a time.</summary>
+                /// <summary>The contacts, least recently changed first, one page (Google's default: 100 people) at a time.</summary>
                 public ListConnectionsResponse Execute() => service.Run(false, data =>
                 {
                     int start = string.IsNullOrEmpty(PageToken) ? 0 : int.Parse(PageToken, CultureInfo.InvariantCulture);
-                    int size = Math.Min(PageSize > 0 ? PageSize.Value : 100, 1000);
+                    int size = 100;
                     List<Person> people = data.People.OrderBy(p => p.Metadata.Sources[0].UpdateTimeRaw, StringComparer.Ordinal).ToList();
                     return new ListConnectionsResponse
                     {
@@ -156,7 +154,6 @@ namespace Google.Apis.PeopleService.v1
                 {
                     Responses = names.Select(n => new PersonResponse
                     {
-                        RequestedResourceName = n,
                         Person = data.People.Where(p => p.ResourceName == n).Select(p => PeopleServiceService.Masked(p, RequestMaskIncludeField)).FirstOrDefault()
                     }).ToList()
                 };
@@ -239,19 +236,15 @@ namespace Google.Apis.PeopleService.v1
 
         private static ContactGroup WithMembers(ContactGroup group, int maxMembers)
         {
-            IList<string> members = group.MemberResourceNames ?? new List<string>();
             return new ContactGroup
             {
                 ResourceName = group.ResourceName,
-                Name = group.Name,
                 FormattedName = group.FormattedName,
-                GroupType = group.GroupType,
-                MemberCount = members.Count,
-                MemberResourceNames = maxMembers > 0 && members.Count > 0 ? members.Take(maxMembers).ToList() : null
+                MemberResourceNames = maxMembers > 0 && group.MemberResourceNames?.Count > 0 ? group.MemberResourceNames.Take(maxMembers).ToList() : null
             };
         }
 
-        /// <summary>All groups with their member counts, no members.</summary>
+        /// <summary>All groups, without their members.</summary>
         public class ListRequest
         {
             private readonly PeopleServiceService service;
@@ -298,14 +291,12 @@ namespace Google.Apis.PeopleService.v1
                     if (group.GroupType == "SYSTEM_CONTACT_GROUP" && group.Name != "myContacts" && group.Name != "starred")
                         throw PeopleServiceService.Error(HttpStatusCode.BadRequest, "badRequest", "Cannot modify members of a system contact group.");
                     if (group.MemberResourceNames == null) group.MemberResourceNames = new List<string>();
-                    List<string> notFound = new List<string>();
                     foreach (string name in body.ResourceNamesToAdd ?? new List<string>())
                     {
-                        if (data.People.Any(p => p.ResourceName == name)) { if (!group.MemberResourceNames.Contains(name)) group.MemberResourceNames.Add(name); }
-                        else notFound.Add(name);
+                        if (data.People.Any(p => p.ResourceName == name) && !group.MemberResourceNames.Contains(name)) group.MemberResourceNames.Add(name);
                     }
                     foreach (string name in body.ResourceNamesToRemove ?? new List<string>()) group.MemberResourceNames.Remove(name);
-                    return new ModifyContactGroupMembersResponse { NotFoundResourceNames = notFound.Count > 0 ? notFound : null };
+                    return new ModifyContactGroupMembersResponse();
                 });
             }
         }

@@ -43,9 +43,9 @@ namespace Microsoft.Office.Interop.Outlook
             {
                 _Data = new StoreFile();
                 Store store = new Store("Outlook");
-                store.Root.SubFolders.Add(new Folder("Calendar", OlItemType.olAppointmentItem, OlDefaultFolders.olFolderCalendar));
-                store.Root.SubFolders.Add(new Folder("Contacts", OlItemType.olContactItem, OlDefaultFolders.olFolderContacts));
-                store.Root.SubFolders.Add(new Folder("Deleted Items", OlItemType.olMailItem, OlDefaultFolders.olFolderDeletedItems));
+                store.Root.SubFolders.Add(new Folder("Calendar", OlDefaultFolders.olFolderCalendar));
+                store.Root.SubFolders.Add(new Folder("Contacts", OlDefaultFolders.olFolderContacts));
+                store.Root.SubFolders.Add(new Folder("Deleted Items", OlDefaultFolders.olFolderDeletedItems));
                 _Data.Stores.Add(store);
             }
             foreach (Store store in _Data.Stores)
@@ -81,15 +81,7 @@ namespace Microsoft.Office.Interop.Outlook
         /// </summary>
         public object CreateItem(OlItemType itemType)
         {
-            switch (itemType)
-            {
-                case OlItemType.olAppointmentItem:
-                    return new AppointmentItem(_Session.GetDefaultFolder(OlDefaultFolders.olFolderCalendar));
-                case OlItemType.olContactItem:
-                    return new ContactItem(_Session.GetDefaultFolder(OlDefaultFolders.olFolderContacts));
-                default:
-                    return new MailItem();
-            }
+            return _Session.GetDefaultFolder(itemType == OlItemType.olContactItem ? OlDefaultFolders.olFolderContacts : OlDefaultFolders.olFolderCalendar).Items.Add(itemType);
         }
 
         /// <summary>
@@ -101,11 +93,6 @@ namespace Microsoft.Office.Interop.Outlook
             {
                 File.WriteAllText(_DataFile, JsonConvert.SerializeObject(_Data, JsonSettings));
             }
-        }
-
-        public void Quit()
-        {
-            Save();
         }
 
         /// <summary>
@@ -212,7 +199,7 @@ namespace Microsoft.Office.Interop.Outlook
 
         public IEnumerator GetEnumerator()
         {
-            return _Stores.ToList().GetEnumerator();
+            return _Stores.GetEnumerator();
         }
     }
 
@@ -232,7 +219,7 @@ namespace Microsoft.Office.Interop.Outlook
         internal Store(string displayName)
         {
             _DisplayName = displayName;
-            Root = new Folder(displayName, OlItemType.olMailItem, null);
+            Root = new Folder(displayName, null);
         }
 
         public string DisplayName
@@ -244,11 +231,6 @@ namespace Microsoft.Office.Interop.Outlook
         {
             Application = application;
             Root.Link(this, null);
-        }
-
-        public MAPIFolder GetRootFolder()
-        {
-            return Root;
         }
 
         public MAPIFolder GetDefaultFolder(OlDefaultFolders folderType)
@@ -276,7 +258,7 @@ namespace Microsoft.Office.Interop.Outlook
         public MAPIFolder Add(string name)
         {
             if (_Parent == null) throw new COMException("A store can't be added here.");
-            Folder folder = new Folder(name, _Parent.DefaultItemType, null);
+            Folder folder = new Folder(name, null);
             lock (_Parent.Store.Application.Lock)
             {
                 if (_Folders.Any(p => p.Name == name)) throw new COMException("The folder '" + name + "' already exists.");
@@ -296,12 +278,8 @@ namespace Microsoft.Office.Interop.Outlook
     [JsonObject(MemberSerialization.OptIn)]
     public class MAPIFolder
     {
-        [JsonProperty("Name", Order = -4)]
+        [JsonProperty("Name", Order = -2)]
         private string _Name;
-        [JsonProperty("EntryID", Order = -3)]
-        private string _EntryID;
-        [JsonProperty("DefaultItemType", Order = -2)]
-        private OlItemType _DefaultItemType;
         [JsonProperty(NullValueHandling = NullValueHandling.Ignore)]
         internal OlDefaultFolders? DefaultFolder;
         [JsonProperty("Folders")]
@@ -311,38 +289,21 @@ namespace Microsoft.Office.Interop.Outlook
         [JsonProperty]
         internal List<ContactItem> Contacts = new List<ContactItem>();
         private MAPIFolder _ParentFolder;
-        private Store _Store;
+        internal Store Store;
 
         internal MAPIFolder()
         {
         }
 
-        internal MAPIFolder(string name, OlItemType defaultItemType, OlDefaultFolders? defaultFolder)
+        internal MAPIFolder(string name, OlDefaultFolders? defaultFolder)
         {
             _Name = name;
-            _EntryID = Guid.NewGuid().ToString("N").ToUpper();
-            _DefaultItemType = defaultItemType;
             DefaultFolder = defaultFolder;
         }
 
         public string Name
         {
             get { return _Name; }
-        }
-
-        public string EntryID
-        {
-            get { return _EntryID; }
-        }
-
-        public OlItemType DefaultItemType
-        {
-            get { return _DefaultItemType; }
-        }
-
-        public Store Store
-        {
-            get { return _Store; }
         }
 
         public string FullFolderPath
@@ -371,7 +332,7 @@ namespace Microsoft.Office.Interop.Outlook
         public void Display()
         {
             IEnumerable<string> lines;
-            lock (_Store.Application.Lock)
+            lock (Store.Application.Lock)
             {
                 lines = Appointments.Select(p => p.Start.ToString("yyyy-MM-dd HH:mm") + "  " + p.Subject).Concat(Contacts.Select(p => p.FullName)).ToList();
             }
@@ -380,7 +341,7 @@ namespace Microsoft.Office.Interop.Outlook
 
         internal void Link(Store store, MAPIFolder parentFolder)
         {
-            _Store = store;
+            Store = store;
             _ParentFolder = parentFolder;
             foreach (Folder folder in SubFolders)
             {
@@ -414,8 +375,8 @@ namespace Microsoft.Office.Interop.Outlook
         {
         }
 
-        internal Folder(string name, OlItemType defaultItemType, OlDefaultFolders? defaultFolder)
-            : base(name, defaultItemType, defaultFolder)
+        internal Folder(string name, OlDefaultFolders? defaultFolder)
+            : base(name, defaultFolder)
         {
         }
     }

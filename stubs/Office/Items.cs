@@ -1,6 +1,7 @@
 // Stands in for Outlook's stored items (Microsoft.Office.Interop.Outlook: AppointmentItem, RecurrencePattern, TimeZone,
 // ContactItem). An item handed out is a copy of the saved one: Save stores it (a new one gets its EntryID, kept for good)
-// and sets LastModificationTime to the whole second; Delete removes it, Move puts it into another folder.
+// and sets LastModificationTime to the whole second; Delete moves it into Deleted Items (from there it is gone), Move puts it
+// into another folder.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -70,7 +71,15 @@ namespace Microsoft.Office.Interop.Outlook
             Application application = Folder.Store.Application;
             lock (application.Lock)
             {
-                if (Remove(application)) application.Save();
+                MAPIFolder stored = application.FindItemFolder(EntryID);
+                if (stored == null) return;
+                if (stored.DefaultFolder != OlDefaultFolders.olFolderDeletedItems)
+                {
+                    Move(stored.Store.GetDefaultFolder(OlDefaultFolders.olFolderDeletedItems));
+                    return;
+                }
+                Remove(application);
+                application.Save();
             }
         }
 
@@ -97,13 +106,12 @@ namespace Microsoft.Office.Interop.Outlook
             return (ItemBase)MemberwiseClone();
         }
 
-        private bool Remove(Application application)
+        private void Remove(Application application)
         {
             MAPIFolder stored = application.FindItemFolder(EntryID);
-            if (stored == null) return false;
+            if (stored == null) return;
             IList list = stored.ListFor(this);
             list.Remove(list.Cast<ItemBase>().First(p => p.EntryID == EntryID));
-            return true;
         }
 
         private static DateTime Now()
@@ -235,11 +243,8 @@ namespace Microsoft.Office.Interop.Outlook
     {
         internal TimeZone(string id)
         {
-            ID = id;
             Name = Info(id).DisplayName;
         }
-
-        public string ID { get; }
 
         public string Name { get; }
 

@@ -96,7 +96,7 @@ namespace Microsoft.Office.Interop.Outlook
         {
         }
 
-        public string Name { get; private set; }
+        public string Name { get; }
 
         public ExchangeUser GetExchangeUserManager()
         {

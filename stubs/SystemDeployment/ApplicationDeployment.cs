@@ -1,7 +1,5 @@
 // Stands in for System.Deployment.Application.ApplicationDeployment (ClickOnce): the add-in runs here as an
 // application started directly, never deployed by ClickOnce, so there is no current deployment.
-using System;
-
 namespace System.Deployment.Application
 {
     public sealed class ApplicationDeployment

@@ -3,7 +3,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using DraviBex.Common;
 using DraviBex.GoogleSignIn;
@@ -32,12 +31,8 @@ namespace DraviBex.Tests
         {
             string folder = TestFolder.New();
             string googleFolder = Path.Combine(folder, "google");
-            Environment.SetEnvironmentVariable("DRAVIBEX_GOOGLE_DATA", googleFolder);
             SignIn.Store(Account);
-            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
+            int port = LicenseTests.FreePort();
             Settings settings = new Settings();
             settings.Read();
             settings.Data.GoogleAccount = Account;

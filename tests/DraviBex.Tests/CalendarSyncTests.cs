@@ -28,7 +28,6 @@ namespace DraviBex.Tests
         public CalendarSyncTests()
         {
             string folder = TestFolder.New();
-            Environment.SetEnvironmentVariable("DRAVIBEX_GOOGLE_DATA", Path.Combine(folder, "google"));
             SignIn.Store(Account);
             settings.Data.GoogleAccount = Account;
             settings.Set(Key.GoogleCalendarFromOutlook, Account);
@@ -120,7 +119,7 @@ namespace DraviBex.Tests
 
             Assert.Empty(GoogleTitles());
             Assert.Empty(OutlookTitles());
-            Assert.Equal(new[] { "Meeting" }, OutlookTitles(Outlook.OlDefaultFolders.olFolderDeletedItems));
+            Assert.Equal(new[] { "Dentist", "Meeting" }, OutlookTitles(Outlook.OlDefaultFolders.olFolderDeletedItems));
         }
 
         [Theory]

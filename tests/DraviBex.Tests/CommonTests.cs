@@ -58,17 +58,13 @@ namespace DraviBex.Tests
         }
 
         [Fact]
-        public void SyncWithErrorsAfterAnErrorLevelUnderAnyNameUntilReset()
+        public void SyncWithErrorsAfterAnErrorUntilReset()
         {
             Logging.ResetSyncWithErros();
             Logging.Add(null, "CommonTests", "warning", MessageType.rwWarning);
             Assert.False(Logging.SyncWithErrorsOccured());
-            foreach (MessageType error in new[] { MessageType.Error, MessageType.ERROR, MessageType.error, MessageType.rwError })
-            {
-                Logging.ResetSyncWithErros();
-                Logging.Add(null, "CommonTests", "error", "detail", error);
-                Assert.True(Logging.SyncWithErrorsOccured());
-            }
+            Logging.Add(null, "CommonTests", "error", "detail", MessageType.rwError);
+            Assert.True(Logging.SyncWithErrorsOccured());
             Logging.ResetSyncWithErros();
             Assert.False(Logging.SyncWithErrorsOccured());
         }

@@ -28,7 +28,6 @@ namespace DraviBex.Tests
         public ContactSyncTests()
         {
             folder = TestFolder.New();
-            Environment.SetEnvironmentVariable("DRAVIBEX_GOOGLE_DATA", Path.Combine(folder, "google"));
             SignIn.Store(Account);
             settings.Data.GoogleAccount = Account;
             outlook = new Outlook.Application(Path.Combine(folder, "Outlook.json"));

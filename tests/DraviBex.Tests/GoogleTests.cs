@@ -19,7 +19,6 @@ namespace DraviBex.Tests
         public GoogleTests()
         {
             string folder = TestFolder.New();
-            Environment.SetEnvironmentVariable("DRAVIBEX_GOOGLE_DATA", Path.Combine(folder, "google"));
             dataFile = Path.Combine(folder, "google", Account + ".json");
             settings.Data.GoogleAccount = Account;
         }

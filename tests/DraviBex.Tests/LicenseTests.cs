@@ -11,7 +11,7 @@ namespace DraviBex.Tests
     [Collection("DraviBex folder")]
     public class LicenseTests
     {
-        private static int FreePort()
+        internal static int FreePort()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

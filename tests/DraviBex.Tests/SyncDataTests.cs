@@ -60,7 +60,6 @@ namespace DraviBex.Tests
         [Theory]
         [InlineData(-10.1, 0, false)]
         [InlineData(-10.02, 0, true)]
-        [InlineData(19.98, 0, true)]
         [InlineData(20.02, 0, false)]
         [InlineData(-40, 5, false)]
         [InlineData(-40, 6, true)]

@@ -4,7 +4,8 @@ using System.IO;
 namespace DraviBex.Tests
 {
     /// <summary>
-    /// Points the application data folder (and so the DraviBex folder) at a new empty folder for one test.
+    /// Points the application data folder (and so the DraviBex folder) and the Google stand-in's data ("google" in it)
+    /// at a new empty folder for one test.
     /// </summary>
     public static class TestFolder
     {
@@ -13,6 +14,7 @@ namespace DraviBex.Tests
             string folder = Path.Combine(Path.GetTempPath(), "dravibex-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", folder);
+            Environment.SetEnvironmentVariable("DRAVIBEX_GOOGLE_DATA", Path.Combine(folder, "google"));
             return folder;
         }
     }

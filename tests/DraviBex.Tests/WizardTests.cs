@@ -20,7 +20,6 @@ namespace DraviBex.Tests
 
         public WizardTests()
         {
-            Environment.SetEnvironmentVariable("DRAVIBEX_GOOGLE_DATA", Path.Combine(folder, "google"));
             DraviBex.GoogleSignIn.SignIn.Store(Account);
         }
 

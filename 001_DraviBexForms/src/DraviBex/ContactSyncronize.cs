@@ -58,8 +58,7 @@ namespace DraviBex
 
                 SendState(21, 0, 100);
 
-                syncState = new SyncronizeState(SyncronizeState.SyncronizeStateType.OutlookToGoogleContacts,
-                    Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\DraviBex\\");
+                syncState = new SyncronizeState(SyncronizeState.SyncronizeStateType.OutlookToGoogleContacts, Settings.Folder);
 
                 errorCode = 20;
 

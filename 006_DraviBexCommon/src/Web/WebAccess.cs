@@ -13,7 +13,7 @@ namespace DraviBex.Common.Web
     /// </summary>
     public class WebAccess
     {
-        public const string DefaultLicenseServerUrl = "https://license.dravibex.example/check";
+        private const string DefaultLicenseServerUrl = "https://license.dravibex.example/check";
 
         public delegate void OnLicenseCheckEventHandler(object sender, List<P> parameters);
 

@@ -23,8 +23,7 @@ namespace Microsoft.Office.Tools.Ribbon
 
     public enum RibbonControlIdType
     {
-        Custom,
-        Office
+        Office = 1
     }
 
     public class RibbonControlId
@@ -54,10 +53,6 @@ namespace Microsoft.Office.Tools.Ribbon
         public void PerformLayout()
         {
         }
-    }
-
-    public abstract class RibbonControl : RibbonComponent
-    {
     }
 
     public class RibbonBase : RibbonComponent, IRibbonExtension
@@ -90,14 +85,14 @@ namespace Microsoft.Office.Tools.Ribbon
         public IList<RibbonGroup> Groups { get; } = new List<RibbonGroup>();
     }
 
-    public class RibbonGroup : RibbonControl
+    public class RibbonGroup : RibbonComponent
     {
         public string Label { get; set; }
 
-        public IList<RibbonControl> Items { get; } = new List<RibbonControl>();
+        public IList<RibbonComponent> Items { get; } = new List<RibbonComponent>();
     }
 
-    public class RibbonButton : RibbonControl, INotifyPropertyChanged
+    public class RibbonButton : RibbonComponent, INotifyPropertyChanged
     {
         private string label;
         private Image image;
