@@ -22,6 +22,8 @@ namespace DraviBexHost
                 Console.Error.WriteLine("Usage: DraviBexHost.exe <Outlook data file>");
                 return 2;
             }
+            // As the VSTO runtime does in Outlook: an exception from the add-in's work on this thread doesn't end the host.
+            Application.ThreadException += (sender, e) => Console.Error.WriteLine(e.Exception.Message);
             Application.Run(new HostWindow(args[0]));
             return 0;
         }
