@@ -27,11 +27,19 @@ namespace DraviBexHost
         }
 
         /// <summary>
+        /// The add-in's ribbons.
+        /// </summary>
+        public IEnumerable<RibbonBase> Ribbons
+        {
+            get { return ribbons.OfType<RibbonBase>(); }
+        }
+
+        /// <summary>
         /// The tabs of the add-in's ribbons.
         /// </summary>
         public IEnumerable<RibbonTab> Tabs
         {
-            get { return ribbons.OfType<RibbonBase>().SelectMany(ribbon => ribbon.Tabs); }
+            get { return Ribbons.SelectMany(ribbon => ribbon.Tabs); }
         }
 
         /// <summary>

@@ -13,6 +13,11 @@ namespace DraviBex.Tests
         {
             string folder = Path.Combine(Path.GetTempPath(), "dravibex-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
+            return Use(folder);
+        }
+
+        public static string Use(string folder)
+        {
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", folder);
             Environment.SetEnvironmentVariable("DRAVIBEX_GOOGLE_DATA", Path.Combine(folder, "google"));
             return folder;

@@ -101,25 +101,26 @@ namespace DraviBex.Tests
         public void AddressThatIsNoEmailStaysOnPage10()
         {
             frmWizard1 wizard = NewWizard(new Settings());
-            int boxesClosed = 0;
-            Timer closer = new Timer { Interval = 100 };
-            closer.Tick += (s, e) =>
-            {
-                foreach (Form form in Application.OpenForms)
-                    if (form != wizard && !form.GetType().Namespace.StartsWith("DraviBex"))
-                    {
-                        form.Close();
-                        boxesClosed++;
-                        break;
-                    }
-            };
-            closer.Start();
-            EnterAccount(wizard, "anna.berg at example");
-            closer.Stop();
+            Assert.Single(Modal.Answer(() => EnterAccount(wizard, "anna.berg at example")));
 
-            Assert.Equal(1, boxesClosed);
             Assert.True(Find(wizard, "frmWizard1_10_Google").Visible);
             Assert.False(Find(wizard, "frmWizard1_15_GoogleAuth").Visible);
+            wizard.Close();
+        }
+
+        [Fact]
+        public void SetOnPage10RemovesTheTokenAndPage15ReportsNoAccess()
+        {
+            string tokenFolder = new DraviBex.GoogleHandler.GoogleBasics().UserTokenFolder;
+            Assert.NotEmpty(Directory.GetFiles(tokenFolder));
+            frmWizard1 wizard = NewWizard(new Settings());
+            ((Button)Find(wizard, "btnNext")).PerformClick();
+            Find(wizard, "txtGoogleAccount").Text = Account;
+            ((Button)Find(wizard, "btnGoogleAccountSet")).PerformClick();
+            WaitForAccessCheck(wizard);
+
+            Assert.False(Directory.Exists(tokenFolder) && Directory.GetFiles(tokenFolder).Length > 0);
+            Assert.Matches("Calendar: no access|Kalender: kein Zugriff", Find(wizard, "lblGoogleAccount").Text);
             wizard.Close();
         }
     }
