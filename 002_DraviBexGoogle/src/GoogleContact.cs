@@ -41,10 +41,12 @@ namespace DraviBex.Google
                     contactsRequest = new ContactsRequest(rs);
 
                 }
+                else return false;
             }
             catch (GDataRequestException GDataException)
             {
                 Logging.Add(GDataException, "GoogleContact::ConnectCalendar2", "GDataRequestException-Error authorization account", "Account: " + _Settings.GoogleAccount + " Response String: " + GDataException.ResponseString, MessageType.Error);
+                return false;
             }
             catch (Exception e)
             {
@@ -251,7 +253,7 @@ namespace DraviBex.Google
                 {
                     foreach (global::Google.Contacts.Contact contact in feed.Entries)
                     {
-                        DeleteContactItem(contact.Id);
+                        DeleteContactItem(contact.Id.Substring(contact.Id.LastIndexOf(@"/") + 1));
                     }
                 }
             }
@@ -649,7 +651,7 @@ namespace DraviBex.Google
             try
             {
                 var ci = googleContact.Id.Substring(googleContact.Id.LastIndexOf(@"/") + 1);
-                if (ci.EndsWith(";")) cic.ID = ci.PadRight(ci.Length - 1); else cic.ID = ci;
+                if (ci.EndsWith(";")) cic.ID = ci.Substring(0, ci.Length - 1); else cic.ID = ci;
                 if (!string.IsNullOrEmpty(googleContact.Name.FamilyName))
                     cic.FamilyName = googleContact.Name.FamilyName;
                 if (!string.IsNullOrEmpty(googleContact.Name.GivenName))
@@ -710,6 +712,7 @@ namespace DraviBex.Google
                 }
                 foreach (var ad in googleContact.PostalAddresses)
                 {
+                    if ((ad == googleContact.PrimaryPostalAddress) && (!string.IsNullOrEmpty(ad.Street))) continue;
                     cic.Adresses.Add(new DraviBex.Common.CIAdress(ad.Primary, GetRelationShipByString(ad.Rel),
                         ad.Street, ad.City, ad.Region,ad.Postcode,ad.Country));
                 }
@@ -801,7 +804,7 @@ namespace DraviBex.Google
                 var ngroup = new global::Google.Contacts.Group();
                 ngroup.Title = groupName;
 
-                string uri = "https://www.google.com/m8/feeds/contacts/" + _Settings.GoogleAccount + "/full/";
+                string uri = "https://www.google.com/m8/feeds/groups/" + _Settings.GoogleAccount + "/full/";
                 var createdGroup = (global::Google.Contacts.Group)contactsRequest.Insert(new Uri(uri), ngroup);
                 return createdGroup;
             }
