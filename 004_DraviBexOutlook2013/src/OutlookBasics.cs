@@ -40,7 +40,7 @@ namespace DraviBex.Outlook2013 {
 		/// Returns a store name from a full path.
 		/// </summary>
 		public string GetStoreNameFromFullPath(string fullpath) {
-			string storeName = fullpath;
+			string storeName = fullpath.TrimStart('\\');
 			int index = fullpath.IndexOf("\\", 3);
 			if (index > 0) storeName = fullpath.Substring(2, index - 2);
 			return storeName;
@@ -50,7 +50,7 @@ namespace DraviBex.Outlook2013 {
 		/// Returns an Outlook Store object from a full path.
 		/// </summary>
 		public Outlook.Store GetStoreFromFullPath(string fullpath) {
-			string storeName = fullpath;
+			string storeName = fullpath.TrimStart('\\');
 			int index = fullpath.IndexOf("\\", 3);
 			if (index > 0) storeName = fullpath.Substring(2, index - 2);
 			return GetStore(storeName);

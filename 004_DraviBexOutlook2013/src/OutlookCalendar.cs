@@ -65,7 +65,6 @@ namespace DraviBex.Outlook2013
                                     Microsoft.Office.Interop.Outlook.Folder folder2 = _Application.Session.GetSharedDefaultFolder(recip, Microsoft.Office.Interop.Outlook.OlDefaultFolders.olFolderCalendar) as Microsoft.Office.Interop.Outlook.Folder;
                                     if (folder2 != null)
                                     {
-                                        folder2.Display();
                                         uret_Value.Add(folder2.FullFolderPath);
                                         foreach (Microsoft.Office.Interop.Outlook.Folder folder in folder2.Folders)
                                         {
@@ -203,7 +202,11 @@ namespace DraviBex.Outlook2013
                 }
                 return result;
             }
-            catch { return null; }
+            catch (Exception ex)
+            {
+                Common.Logging.Add(ex, "OutlookCalendar::GetCalendarFolder()", "Error getting Outlook calendar folder.", "Folder name:" + fullFolderName, MessageType.Error);
+                return null;
+            }
         }
         /// <summary>
         /// Returns a array of the Outlook folder and all its subfolders.
@@ -252,8 +255,9 @@ namespace DraviBex.Outlook2013
                 if (ns != null)
                     result = (Outlook.AppointmentItem)ns.GetItemFromID(calendarItemID, System.Type.Missing);
             }
-            catch
+            catch (Exception ex)
             {
+                Common.Logging.Add(ex, "OutlookCalendar::GetCalendarItem()", "Error getting Outlook appointment.", "ID: " + calendarItemID, MessageType.Warn);
                 return null;
             }
             return result;
@@ -273,7 +277,7 @@ namespace DraviBex.Outlook2013
                     root = (Outlook.Folder)store.GetDefaultFolder(Outlook.OlDefaultFolders.olFolderCalendar);
                     if (root != null)
                     {
-                        ReturnValue returnAllCalItems = GetAllCalendarItems(root, false);
+                        ReturnValue returnAllCalItems = GetAllCalendarItems(root, all);
                         if (returnAllCalItems.HasError == 0)
                         {
                             result = (List<CalendarItem>)returnAllCalItems.Value;
@@ -293,7 +297,7 @@ namespace DraviBex.Outlook2013
             {
                 Common.Logging.Add(ex, "OutlookCalendar::GetAllCalendarItems()", "Error2", string.Empty, MessageType.Error);
                 if (result.Count == 0)
-                    return null;
+                    return new ReturnValue(1, string.Empty);
             }
             return new ReturnValue(result);
         }
@@ -443,6 +447,7 @@ namespace DraviBex.Outlook2013
                 if (calendarFolder == null)
                 {
                     Common.Logging.Add(null, "OutlookCalendar::CreatingCalendarItem", "Outlook folder not defined.", MessageType.Error);
+                    return new ReturnValue(3, string.Empty);
                 }
                 else
                 {
@@ -462,7 +467,11 @@ namespace DraviBex.Outlook2013
                     }
                 }
             }
-            catch { return null; }
+            catch (Exception ex)
+            {
+                Common.Logging.Add(ex, "OutlookCalendar::CreatingCalendarItem", "Error creating Outlook appointment.", "Item: " + calendarItem.AsString(), MessageType.Error);
+                return new ReturnValue(4, string.Empty);
+            }
             return new ReturnValue(newItem);
         }
 
@@ -581,7 +590,7 @@ namespace DraviBex.Outlook2013
                         }
                         else
                         {
-                            appItem.StartUTC = calendarItem.StartUTC;
+                            appItem.StartUTC = calendarItem.EndUTC;
                             appItem.EndUTC = calendarItem.EndUTC;
                             test = "(start>end)";
                         }
@@ -678,6 +687,9 @@ namespace DraviBex.Outlook2013
                             }
                             else
                                 test = test + " MonthOfYear: -";
+                            // Outlook counts a yearly interval in months
+                            if (rec.Interval > 0)
+                                recPatn.Interval = rec.Interval * 12;
                             progress = 54;
                             test = string.Empty;
                             break;

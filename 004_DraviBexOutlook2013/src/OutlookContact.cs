@@ -144,8 +144,9 @@ namespace DraviBex.Outlook2013
                 NameSpace ns = _Application.GetNamespace("MAPI");
                 if (ns != null) contactItem = (OutlookContactItem)(ns.GetItemFromID(contactItemID));
             }
-            catch
+            catch (System.Exception err)
             {
+                Logging.Add(err, "OutlookContact::GetContactItem()", "Error getting Outlook contact item.", "ID: " + contactItemID, MessageType.Warning);
                 return null;
             }
             return contactItem;
@@ -389,20 +390,39 @@ namespace DraviBex.Outlook2013
                     updatedOutlookContactItem.Email3DisplayName = string.Empty;
                 }
 
-                if (contactItem.Adresses.Count > 0)
+                // each address goes to the slot of its kind; a slot without one of its kind takes the second of the other kind
+                List<CIAdress> homeAdresses = contactItem.Adresses.FindAll(a => a.RelationShip != CIRelationShip.Work && a.RelationShip != CIRelationShip.Work1 && a.RelationShip != CIRelationShip.Work2);
+                List<CIAdress> workAdresses = contactItem.Adresses.FindAll(a => !homeAdresses.Contains(a));
+                if (workAdresses.Count == 0 && homeAdresses.Count > 1) workAdresses.Add(homeAdresses[1]);
+                if (homeAdresses.Count == 0 && workAdresses.Count > 1) homeAdresses.Add(workAdresses[1]);
+                if (homeAdresses.Count > 0)
                 {
-                    updatedOutlookContactItem.HomeAddressCity = contactItem.Adresses[0].City;
-                    updatedOutlookContactItem.HomeAddressCountry = contactItem.Adresses[0].Country;
-                    updatedOutlookContactItem.HomeAddressPostalCode = contactItem.Adresses[0].Postcode;
-                    updatedOutlookContactItem.HomeAddressStreet = contactItem.Adresses[0].Street;
+                    updatedOutlookContactItem.HomeAddressCity = homeAdresses[0].City;
+                    updatedOutlookContactItem.HomeAddressCountry = homeAdresses[0].Country;
+                    updatedOutlookContactItem.HomeAddressPostalCode = homeAdresses[0].Postcode;
+                    updatedOutlookContactItem.HomeAddressStreet = homeAdresses[0].Street;
 
                 }
-                if (contactItem.Adresses.Count > 1)
+                else
                 {
-                    updatedOutlookContactItem.BusinessAddressCity = contactItem.Adresses[1].City;
-                    updatedOutlookContactItem.BusinessAddressCountry = contactItem.Adresses[1].Country;
-                    updatedOutlookContactItem.BusinessAddressPostalCode = contactItem.Adresses[1].Postcode;
-                    updatedOutlookContactItem.BusinessAddressStreet = contactItem.Adresses[1].Street;
+                    updatedOutlookContactItem.HomeAddressCity = string.Empty;
+                    updatedOutlookContactItem.HomeAddressCountry = string.Empty;
+                    updatedOutlookContactItem.HomeAddressPostalCode = string.Empty;
+                    updatedOutlookContactItem.HomeAddressStreet = string.Empty;
+                }
+                if (workAdresses.Count > 0)
+                {
+                    updatedOutlookContactItem.BusinessAddressCity = workAdresses[0].City;
+                    updatedOutlookContactItem.BusinessAddressCountry = workAdresses[0].Country;
+                    updatedOutlookContactItem.BusinessAddressPostalCode = workAdresses[0].Postcode;
+                    updatedOutlookContactItem.BusinessAddressStreet = workAdresses[0].Street;
+                }
+                else
+                {
+                    updatedOutlookContactItem.BusinessAddressCity = string.Empty;
+                    updatedOutlookContactItem.BusinessAddressCountry = string.Empty;
+                    updatedOutlookContactItem.BusinessAddressPostalCode = string.Empty;
+                    updatedOutlookContactItem.BusinessAddressStreet = string.Empty;
                 }
 
                 bool workNumberFill = true;
@@ -759,19 +779,24 @@ namespace DraviBex.Outlook2013
 
                 }
 
-                if (contactItem.Adresses.Count > 0)
+                // each address goes to the slot of its kind; a slot without one of its kind takes the second of the other kind
+                List<CIAdress> homeAdresses = contactItem.Adresses.FindAll(a => a.RelationShip != CIRelationShip.Work && a.RelationShip != CIRelationShip.Work1 && a.RelationShip != CIRelationShip.Work2);
+                List<CIAdress> workAdresses = contactItem.Adresses.FindAll(a => !homeAdresses.Contains(a));
+                if (workAdresses.Count == 0 && homeAdresses.Count > 1) workAdresses.Add(homeAdresses[1]);
+                if (homeAdresses.Count == 0 && workAdresses.Count > 1) homeAdresses.Add(workAdresses[1]);
+                if (homeAdresses.Count > 0)
                 {
-                    newOutlookContact.HomeAddressCity = contactItem.Adresses[0].City;
-                    newOutlookContact.HomeAddressCountry = contactItem.Adresses[0].Country;
-                    newOutlookContact.HomeAddressPostalCode = contactItem.Adresses[0].Postcode;
-                    newOutlookContact.HomeAddressStreet = contactItem.Adresses[0].Street;
+                    newOutlookContact.HomeAddressCity = homeAdresses[0].City;
+                    newOutlookContact.HomeAddressCountry = homeAdresses[0].Country;
+                    newOutlookContact.HomeAddressPostalCode = homeAdresses[0].Postcode;
+                    newOutlookContact.HomeAddressStreet = homeAdresses[0].Street;
                 }
-                if (contactItem.Adresses.Count > 1)
+                if (workAdresses.Count > 0)
                 {
-                    newOutlookContact.BusinessAddressCity = contactItem.Adresses[1].City;
-                    newOutlookContact.BusinessAddressCountry = contactItem.Adresses[1].Country;
-                    newOutlookContact.BusinessAddressPostalCode = contactItem.Adresses[1].Postcode;
-                    newOutlookContact.BusinessAddressStreet = contactItem.Adresses[1].Street;
+                    newOutlookContact.BusinessAddressCity = workAdresses[0].City;
+                    newOutlookContact.BusinessAddressCountry = workAdresses[0].Country;
+                    newOutlookContact.BusinessAddressPostalCode = workAdresses[0].Postcode;
+                    newOutlookContact.BusinessAddressStreet = workAdresses[0].Street;
                 }
                 bool workNumberFill = true;
                 bool homeNumberFill = true;

@@ -78,6 +78,20 @@ namespace DraviBex.Tests
         }
 
         [Fact]
+        public void EndedSeriesIsReadOnlyWhenAllItemsAreAsked()
+        {
+            string dataFile = Path.Combine(TestFolder.New(), "Outlook.json");
+            DateTime start = DateTime.UtcNow.Date.AddDays(-60).AddHours(9);
+            CalendarItem item = new CalendarItem() { Title = "Course", StartUTC = start, EndUTC = start.AddHours(1) };
+            item.Recurrences.Add(new Recurrency() { Frequency = "DAILY", Interval = 1, NoEndDate = false, Count = 3 });
+            OutlookCalendar calendar = new OutlookCalendar(new Outlook.Application(dataFile), new Settings());
+            calendar.CreatingCalendarItem(item);
+
+            Assert.Empty((List<CalendarItem>)calendar.GetAllCalendarItems().Value);
+            Assert.Equal("Course", Assert.Single((List<CalendarItem>)calendar.GetAllCalendarItems(true).Value).Title);
+        }
+
+        [Fact]
         public void ContactIsCreatedAndReadBackWithEachEntryInItsSlot()
         {
             string dataFile = Path.Combine(TestFolder.New(), "Outlook.json");
@@ -101,6 +115,36 @@ namespace DraviBex.Tests
                 read.Phones.Select(p => (p.RelationShip, p.PhoneNumber)));
             Assert.Equal(new[] { (CIRelationShip.Home1, "Lindenweg 1 10115 Berlin Germany"), (CIRelationShip.Work, "Hafenstr. 2 20457 Hamburg Germany") },
                 read.Adresses.Select(p => (p.RelationShip, p.Street + " " + p.Postcode + " " + p.City + " " + p.Country)));
+        }
+
+        [Fact]
+        public void AddressGoesToTheSlotOfItsKindOnCreateAndUpdate()
+        {
+            OutlookContact contacts = new OutlookContact(new Outlook.Application(Path.Combine(TestFolder.New(), "Outlook.json")));
+            ContactItem contact = new ContactItem() { GivenName = "Anna", FamilyName = "Berg" };
+            CIAdress work = new CIAdress(false, CIRelationShip.Work1, "Hafenstr. 2", "Hamburg", string.Empty, "20457", "Germany");
+            CIAdress home = new CIAdress(false, CIRelationShip.Home, "Lindenweg 1", "Berlin", string.Empty, "10115", "Germany");
+
+            contact.Adresses.Add(work);
+            string id = contacts.CreateContactItem(contact).ID;
+            Assert.Equal(new[] { (CIRelationShip.Work, "Hamburg") }, contacts.GetAllContactItems().Single().Adresses.Select(p => (p.RelationShip, p.City)));
+
+            contact.Adresses[0] = home;
+            contacts.Update(id, contact);
+            Assert.Equal(new[] { (CIRelationShip.Home1, "Berlin") }, contacts.GetAllContactItems().Single().Adresses.Select(p => (p.RelationShip, p.City)));
+
+            contact.Adresses[0] = work;
+            contacts.Update(id, contact);
+            Assert.Equal(new[] { (CIRelationShip.Work, "Hamburg") }, contacts.GetAllContactItems().Single().Adresses.Select(p => (p.RelationShip, p.City)));
+        }
+
+        [Fact]
+        public void StoreIsFoundFromTheFullPathOfItsRootFolder()
+        {
+            OutlookBasics basics = new OutlookBasics(new Outlook.Application(Path.Combine(TestFolder.New(), "Outlook.json")));
+
+            Assert.Equal("Outlook", basics.GetStoreNameFromFullPath("\\\\Outlook"));
+            Assert.Equal("Outlook", basics.GetStoreFromFullPath("\\\\Outlook").DisplayName);
         }
 
         [Fact]
