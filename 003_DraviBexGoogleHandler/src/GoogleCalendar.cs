@@ -20,6 +20,7 @@ namespace DraviBex.GoogleHandler
         private CalendarService calendarConnection = null;
         private readonly Settings _Settings = new Settings();
         private string CalendarTimeZone = string.Empty;
+        private string CalendarTimeZoneID = string.Empty;
         private readonly List<GoogleCalendarInfo> Calendars = new List<GoogleCalendarInfo>();
         private readonly List<GoogleCalendarDefaultReminder> listGoogleCalendarDefaultReminder = new List<GoogleCalendarDefaultReminder>();
 
@@ -161,7 +162,7 @@ namespace DraviBex.GoogleHandler
                                 {
                                     if (c == null || c.Summary == null) continue;
                                     string summary = c.Summary;
-                                    if (!string.IsNullOrEmpty(summary) && summary == calendar)
+                                    if (c.Id == calendar || (calendar == "primary" && c.Primary.GetValueOrDefault()))
                                     {
                                         // c.Reminders has default value. No just reminders!
                                         if (c.DefaultReminders != null && c.DefaultReminders.Count > 0)
@@ -170,7 +171,7 @@ namespace DraviBex.GoogleHandler
                                             if (min != null)
                                             {
                                                 ret = min.Value;
-                                                listGoogleCalendarDefaultReminder.Add(new GoogleCalendarDefaultReminder(summary, ret));
+                                                listGoogleCalendarDefaultReminder.Add(new GoogleCalendarDefaultReminder(calendar, ret));
                                                 break;
                                             }
                                         } 
@@ -218,7 +219,7 @@ namespace DraviBex.GoogleHandler
             string ret = "calendar ID unknown";
 
             info = items.Find(p => p.Primary.GetValueOrDefault());
-            if (info != null) ret = info.Summary;
+            if (info != null) ret = info.ID;
 
             return ret;
         }
@@ -239,6 +240,10 @@ namespace DraviBex.GoogleHandler
             if (calendarID == "primary")
             {
                 GoogleCalendarInfo info1 = items.Find(p => p.Primary.GetValueOrDefault());
+                if (info1 == null)
+                {
+                    return 1;   // Calender not found
+                }
                 AccessRole = info1.AccessRole;
             } 
             else
@@ -288,8 +293,10 @@ namespace DraviBex.GoogleHandler
         /// <returns></returns>
         public string GetCalendarTimeZone(string calendarID = "")
         {
-            if (string.IsNullOrEmpty(CalendarTimeZone))
+            if (string.IsNullOrEmpty(CalendarTimeZone) || CalendarTimeZoneID != calendarID)
             {
+                CalendarTimeZone = string.Empty;
+                CalendarTimeZoneID = calendarID;
                 var items = calendarConnection.CalendarList.List().Execute().Items;
 
                 foreach (var c in items)
@@ -327,7 +334,7 @@ namespace DraviBex.GoogleHandler
                 request.MaxResults = 10000;
                 
                 // Execute and fetch the results
-                Events events = request.Execute();
+                Events events = ExecuteAllPages(request);
 
                 if (events.Items != null && events.Items.Count > 0)
                 {
@@ -362,6 +369,27 @@ namespace DraviBex.GoogleHandler
 
             List<CalendarItem> ret2 = ret.OrderBy(p => p.StartUTC).ToList();
             return ret2;
+        }
+
+
+        /// <summary>
+        /// Execute a list request and fetch the events of all its result pages
+        /// </summary>
+        /// <param name="request"></param>
+        /// <returns></returns>
+        private Events ExecuteAllPages(EventsResource.ListRequest request)
+        {
+            Events events = request.Execute();
+
+            while (!string.IsNullOrEmpty(events.NextPageToken))
+            {
+                request.PageToken = events.NextPageToken;
+                Events nextPage = request.Execute();
+                if (nextPage.Items != null) events.Items = (events.Items ?? new List<Event>()).Concat(nextPage.Items).ToList();
+                events.NextPageToken = nextPage.NextPageToken;
+            }
+
+            return events;
         }
 
 
@@ -542,7 +570,7 @@ namespace DraviBex.GoogleHandler
                 request.ShowDeleted = true;
                 request.TimeMinDateTimeOffset = DateTime.Now.AddDays(_Settings.GetInt(Key.SynchronizeCalStartDays, -1000));
                 request.TimeMaxDateTimeOffset = DateTime.Now.AddDays(_Settings.GetInt(Key.SynchronizeCalEndDays, 1000));
-                Events events = request.Execute();
+                Events events = ExecuteAllPages(request);
 
                 if (events.Items != null && events.Items.Count > 0)
                 {

@@ -587,6 +587,7 @@ namespace DraviBex.GoogleHandler
                 });
                 person.Birthdays = birthdays;
             }
+            else person.Birthdays = null;   // removed: the update clears it
 
             // Notizen
             List<Google.Apis.PeopleService.v1.Data.Biography> biographies = new List<Google.Apis.PeopleService.v1.Data.Biography>();
@@ -633,6 +634,7 @@ namespace DraviBex.GoogleHandler
                 {
                     City = a.City,
                     Country = a.Country,
+                    Region = a.Region,
                     PostalCode = a.Postcode,
                     StreetAddress = a.Street,
                     Type = GetRelationShip(a.RelationShip) // mobile, work, other // home, work, mobile, pager, fax, company, other

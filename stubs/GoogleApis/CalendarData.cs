@@ -25,6 +25,7 @@ namespace Google.Apis.Calendar.v3.Data
     public class Events
     {
         public IList<Event> Items { get; set; }
+        public string NextPageToken { get; set; }
     }
 
     public class Event

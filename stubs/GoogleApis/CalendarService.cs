@@ -103,17 +103,25 @@ namespace Google.Apis.Calendar.v3
             public DateTimeOffset? TimeMinDateTimeOffset { get; set; }
             /// <summary>Upper bound (exclusive) for an event's start.</summary>
             public DateTimeOffset? TimeMaxDateTimeOffset { get; set; }
-            /// <summary>At most this many events (Google's default 250, at most 2500).</summary>
+            /// <summary>At most this many events on a page (Google's default 250, at most 2500).</summary>
             public int? MaxResults { get; set; }
+            /// <summary>The page that NextPageToken of the page before names.</summary>
+            public string PageToken { get; set; }
             public bool? ShowDeleted { get; set; }
 
             public Events Execute() => service.Run(false, (data, account) =>
             {
                 CalendarListEntry calendar = CalendarService.Calendar(data, account, calendarId, false);
-                IEnumerable<Event> items = data.Events[calendar.Id]
+                List<Event> items = data.Events[calendar.Id]
                     .Where(e => ShowDeleted == true || e.Status != "cancelled")
-                    .Where(e => e.Start == null || e.End == null || InWindow(e, calendar.TimeZone));
-                return new Events { Items = items.Take(Math.Min(MaxResults ?? 250, 2500)).ToList() };
+                    .Where(e => e.Start == null || e.End == null || InWindow(e, calendar.TimeZone)).ToList();
+                int start = string.IsNullOrEmpty(PageToken) ? 0 : int.Parse(PageToken, CultureInfo.InvariantCulture);
+                int size = Math.Min(MaxResults ?? 250, 2500);
+                return new Events
+                {
+                    Items = items.Skip(start).Take(size).ToList(),
+                    NextPageToken = start + size < items.Count ? (start + size).ToString(CultureInfo.InvariantCulture) : null
+                };
             });
 
             private bool InWindow(Event e, string calendarZone)

@@ -101,12 +101,14 @@ namespace DraviBex.Tests
 
             Outlook.ContactItem anna = outlookContacts.GetContactItem(InOutlook("Meier").ID);
             anna.JobTitle = "Engineer";
+            anna.Birthday = new DateTime(4501, 1, 1);   // Outlook's "none": the birthday is removed
             anna.Save();
             ContactItem bernd = AtGoogle("Schulz");
             bernd.Company = "Schulz GmbH";
             google.Update(bernd.ID, bernd);
             Sync();
             Assert.Equal("Engineer", AtGoogle("Meier").JobPosition);
+            Assert.Null(AtGoogle("Meier").Birthday);
             Assert.Equal("Schulz GmbH", InOutlook("Schulz").Company);
 
             outlookContacts.Delete(InOutlook("Meier").ID);

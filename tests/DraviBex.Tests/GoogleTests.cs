@@ -57,11 +57,34 @@ namespace DraviBex.Tests
             Assert.Equal("Dentist, moved", read.Title);
             Assert.Equal(start.AddHours(2), read.StartUTC);
             Assert.Equal(0, read.Reminder);
+            File.WriteAllText(dataFile, File.ReadAllText(dataFile).Replace("\"UseDefault\": false", "\"UseDefault\": true"));
+            Assert.Equal(30, calendar.GetCalendarItem(created.ID).Reminder);    // the calendar's default reminder (a new account's: 30)
 
             Assert.True(calendar.DeleteCalendarItem(created.ID));
             Assert.Null(calendar.GetCalendarItem(created.ID));
             Assert.Empty(calendar.GetAllCalendarItems());
             Assert.Contains("\"cancelled\"", File.ReadAllText(dataFile));
+        }
+
+        [Fact]
+        public void AllEventsAreDeletedBeyondTheFirstPage()
+        {
+            SignIn.Store(Account);
+            GoogleCalendar calendar = new GoogleCalendar(settings);
+            calendar.Connect();
+            calendar.CreateCalendarItem(Item("Daily", DateTime.UtcNow.Date.AddDays(1).AddHours(9)));
+            JObject data = JObject.Parse(File.ReadAllText(dataFile));
+            JArray events = (JArray)data["Events"][Account];
+            for (int i = 1; i < 260; i++)    // more than Google's page of 250 events
+            {
+                JToken copy = events[0].DeepClone();
+                copy["Id"] = "copy" + i;
+                events.Add(copy);
+            }
+            File.WriteAllText(dataFile, data.ToString());
+
+            calendar.DeleteAllCalendarEvents();
+            Assert.DoesNotContain("\"confirmed\"", File.ReadAllText(dataFile));
         }
 
         [Fact]
@@ -92,7 +115,7 @@ namespace DraviBex.Tests
             ContactItem item = new ContactItem { FamilyName = "Muster", GivenName = "Anna", Birthday = new DateTime(1980, 5, 17) };
             item.Emails.Add(new CoIEmail("anna@example.org", CIRelationShip.Home));
             item.Phones.Add(new CoIPhoneNumber("+49 30 123456", CIRelationShip.Business1));
-            item.Adresses.Add(new CIAdress(false, CIRelationShip.Home, "Hauptstr. 1", "Berlin", string.Empty, "10115", "Germany"));
+            item.Adresses.Add(new CIAdress(false, CIRelationShip.Home, "Hauptstr. 1", "Berlin", "BE", "10115", "Germany"));
             ContactItem created = contacts.Create(item);
             Assert.StartsWith("people/c", created.ID);
 
@@ -107,7 +130,9 @@ namespace DraviBex.Tests
 
             read.GivenName = "Anne";
             Assert.True(contacts.Update(read.ID, read) >= read.LastUpdated);
-            Assert.Equal("Anne", contacts.GetContactItemByResourceName(read.ID).GivenName);
+            ContactItem updated = contacts.GetContactItemByResourceName(read.ID);
+            Assert.Equal("Anne", updated.GivenName);
+            Assert.Equal("BE", updated.Adresses.Single().Region);
 
             P label = contacts.GetAllUserSpecificContactGroups().Single();
             Assert.Equal("Club", label.V);
