@@ -288,6 +288,7 @@ namespace DraviBex.Outlook2013
                 updatedOutlookContactItem.JobTitle = contactItem.JobPosition;
                 updatedOutlookContactItem.Department = contactItem.Department;
                 if (contactItem.Birthday.HasValue) updatedOutlookContactItem.Birthday = (System.DateTime)contactItem.Birthday;
+                else updatedOutlookContactItem.Birthday = new System.DateTime(4501, 1, 1);   // removed: Outlook's "none"
                 updatedOutlookContactItem.Body = contactItem.Notes;
 
                 bool workFill = true;

@@ -43,7 +43,7 @@ namespace DraviBex.Tests
             sync.SyncronizeContactsOutlook2Google();
         }
 
-        /// <summary>"Meier, Anna" made in Outlook (two e-mails, phones, an address, a birthday), "Schulz, Bernd" made at Google.</summary>
+        /// <summary>"Meier, Anna" made in Outlook (two e-mails, phones, an address, a birthday), "Schulz, Bernd" made at Google (a birthday).</summary>
         private void MakeOneOnEachSide()
         {
             Outlook.ContactItem anna = (Outlook.ContactItem)outlook.CreateItem(Outlook.OlItemType.olContactItem);
@@ -59,7 +59,7 @@ namespace DraviBex.Tests
             anna.HomeAddressCountry = "Germany";
             anna.Birthday = new DateTime(1980, 5, 17);
             anna.Save();
-            google.Create(new ContactItem { FamilyName = "Schulz", GivenName = "Bernd", Emails = { new CoIEmail("bernd@example.org", CIRelationShip.Home) } });
+            google.Create(new ContactItem { FamilyName = "Schulz", GivenName = "Bernd", Birthday = new DateTime(1975, 3, 9), Emails = { new CoIEmail("bernd@example.org", CIRelationShip.Home) } });
         }
 
         private ContactItem InOutlook(string familyName) => outlookContacts.GetAllContactItems().SingleOrDefault(p => p.FamilyName == familyName);
@@ -105,11 +105,13 @@ namespace DraviBex.Tests
             anna.Save();
             ContactItem bernd = AtGoogle("Schulz");
             bernd.Company = "Schulz GmbH";
+            bernd.Birthday = null;
             google.Update(bernd.ID, bernd);
             Sync();
             Assert.Equal("Engineer", AtGoogle("Meier").JobPosition);
             Assert.Null(AtGoogle("Meier").Birthday);
             Assert.Equal("Schulz GmbH", InOutlook("Schulz").Company);
+            Assert.Null(InOutlook("Schulz").Birthday);
 
             outlookContacts.Delete(InOutlook("Meier").ID);
             google.DeleteContactItem(AtGoogle("Schulz").ID);
