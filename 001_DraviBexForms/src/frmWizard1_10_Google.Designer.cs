@@ -81,7 +81,7 @@ namespace DraviBex.Forms
                 GoogleAccount = email;
             else
             {
-                System.Windows.Forms.MessageBox.Show(_TextResources.GetTextResource("frmWizard1_10_Text8") + ": '",
+                System.Windows.Forms.MessageBox.Show(_TextResources.GetTextResource("frmWizard1_10_Text8") + ": '" + email + "'",
                     _TextResources.GetTextResource("frmWizard1_10_Text9"));
                 GoogleAccount = string.Empty;
             }
@@ -153,6 +153,7 @@ namespace DraviBex.Forms
                         form = new frmUnlock(Settings, _Application);
                         form.ShowDialog();
                         if (form.Result != 0) OnWindowClosedByUser?.Invoke(form.Result);
+                        form.Dispose();
                     }
                     else
                     {
@@ -200,6 +201,7 @@ namespace DraviBex.Forms
             catch (Exception ex)
             {
                 Logging.Add(ex, "frmWizard1_10_Google::btnGoogleAccountSet_Click", "Error reseting google account.", MessageType.Error);
+                return;
             }
             OnNextWindow?.Invoke();
         }

@@ -67,10 +67,10 @@ namespace DraviBex.Forms
             this.SynchronizeOutlook2Google = this.rbSynchronizeOutlook2Google.Checked || this.rbSynchronizeBoth.Checked;
             this.GoogleSyncAtTimeInterval = this.chkGoogleSyncAtTimeInterval.Checked;
 
-            Int32.TryParse(this.txtSynchronizeCalNumber.Text, out SynchronizeCalNumber);
-            Int32.TryParse(this.txtCalStartDays.Text, out SynchronizeCalStartDays);
-            Int32.TryParse(this.txtCalEndDays.Text, out SynchronizeCalEndDays);
-            Int32.TryParse(this.txtSynchronizeConNumber.Text, out SynchronizeConNumber);
+            if (Int32.TryParse(this.txtSynchronizeCalNumber.Text, out int calNumber)) SynchronizeCalNumber = calNumber;
+            if (Int32.TryParse(this.txtCalStartDays.Text, out int startDays)) SynchronizeCalStartDays = startDays;
+            if (Int32.TryParse(this.txtCalEndDays.Text, out int endDays)) SynchronizeCalEndDays = endDays;
+            if (Int32.TryParse(this.txtSynchronizeConNumber.Text, out int conNumber)) SynchronizeConNumber = conNumber;
         }
 
         public void Set()
@@ -139,12 +139,12 @@ namespace DraviBex.Forms
             Int32 startDays = -30;
             if (Int32.TryParse(this.txtCalStartDays.Text, out startDays))
             {
-                if (startDays < 1)
+                if (startDays < 1 && startDays >= (this.dtpStartDate.MinDate - DateTime.Now).Days)
                     this.dtpStartDate.Value = DateTime.Now.AddDays(startDays);
                 else
                     MessageBox.Show(_TextResources.GetTextResource("frmWizard1_16_Text01") + " (error1).");
             }
-            else
+            else if (this.txtCalStartDays.Text != string.Empty && this.txtCalStartDays.Text != "-")
                 MessageBox.Show(_TextResources.GetTextResource("frmWizard1_16_Text01") + " (error2).");
         }
 
@@ -153,12 +153,12 @@ namespace DraviBex.Forms
             Int32 endtDays = 180;
             if (Int32.TryParse(this.txtCalEndDays.Text, out endtDays))
             {
-                if (endtDays > 0)
+                if (endtDays > 0 && endtDays <= (this.dtpEndDate.MaxDate - DateTime.Now).Days)
                     this.dtpEndDate.Value = DateTime.Now.AddDays(endtDays);
                 else
                     MessageBox.Show(_TextResources.GetTextResource("frmWizard1_16_Text02") + " (error3).");
             }
-            else
+            else if (this.txtCalEndDays.Text != string.Empty)
                 MessageBox.Show(_TextResources.GetTextResource("frmWizard1_16_Text02") + " (error4).");
         }
 

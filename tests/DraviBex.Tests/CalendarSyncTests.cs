@@ -122,6 +122,36 @@ namespace DraviBex.Tests
             Assert.Equal(new[] { "Dentist", "Meeting" }, OutlookTitles(Outlook.OlDefaultFolders.olFolderDeletedItems));
         }
 
+        [Fact]
+        public void GoogleItemThatCantBeDeletedIsNotBroughtBack()
+        {
+            MakeOneOnEachSideAndSync();
+            // the Google calendar becomes read-only, so Google refuses the delete
+            File.WriteAllText(googleFile, File.ReadAllText(googleFile).Replace("\"AccessRole\": \"owner\"", "\"AccessRole\": \"reader\""));
+            OutlookItems().Single(p => p.Subject == "Dentist").Delete();
+
+            Sync();
+            Sync();
+
+            Assert.Equal(new[] { "Dentist", "Meeting" }, GoogleTitles());
+            Assert.Equal(new[] { "Meeting" }, OutlookTitles());
+        }
+
+        [Fact]
+        public void AppointmentWithoutSubjectDoesNotStopTheOthers()
+        {
+            Outlook.AppointmentItem untitled = (Outlook.AppointmentItem)outlook.CreateItem(Outlook.OlItemType.olAppointmentItem);
+            untitled.Subject = null;
+            untitled.StartUTC = start;
+            untitled.EndUTC = start.AddHours(1);
+            untitled.Save();
+            google.CreateCalendarItem(new CalendarItem { Title = "Meeting", StartUTC = start.AddDays(1), EndUTC = start.AddDays(1).AddHours(1) });
+
+            Sync();
+
+            Assert.Contains("Meeting", OutlookTitles());
+        }
+
         [Theory]
         [InlineData(Key.SynchronizeOutlook2Google, new[] { "Dentist", "Meeting" }, new[] { "Meeting" })]
         [InlineData(Key.SynchronizeGoogle2Outlook, new[] { "Dentist" }, new[] { "Dentist", "Meeting" })]

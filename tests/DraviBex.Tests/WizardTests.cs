@@ -109,6 +109,26 @@ namespace DraviBex.Tests
         }
 
         [Fact]
+        public void DayBoxesOnPage16TakeNewNumbersWithoutErrorsWhileTyping()
+        {
+            frmWizard1_16 page = new frmWizard1_16(new TextResources("en"));
+            page.Show();
+            page.Set();
+            TextBox startDays = (TextBox)Find(page, "txtCalStartDays"), endDays = (TextBox)Find(page, "txtCalEndDays");
+
+            // each text as the boxes show it, key by key, after the old number was deleted
+            Assert.Empty(Modal.Answer(() =>
+            {
+                foreach (string text in new[] { "", "-", "-6", "-60" }) startDays.Text = text;
+                foreach (string text in new[] { "", "9", "90" }) endDays.Text = text;
+            }));
+            page.Get();
+            Assert.Equal(-60, page.SynchronizeCalStartDays);
+            Assert.Equal(90, page.SynchronizeCalEndDays);
+            page.Close();
+        }
+
+        [Fact]
         public void SetOnPage10RemovesTheTokenAndPage15ReportsNoAccess()
         {
             string tokenFolder = new DraviBex.GoogleHandler.GoogleBasics().UserTokenFolder;

@@ -599,7 +599,7 @@ namespace DraviBex
                                     {
                                         errorCode = 545;
 
-                                        deleted = _GoogleCalendarSync.DeleteCalendarItem(syncStateItem.GoogleID, "primary");
+                                        deleted = _GoogleCalendarSync.DeleteCalendarItem(syncStateItem.GoogleID, countGoogleItemInList.FolderOrCalendarID);
 
                                         ++errorCounter2;
 
@@ -607,13 +607,16 @@ namespace DraviBex
 
                                     errorCode = 550;
 
-                                    Logging.Add(null, "calendarSynchronize::SynchronizeCalendarsOutlook2Google()",
-                                               "Google calendar item deleted.", title +
-                                               "Google ID: " + syncStateItem.GoogleID, MessageType.Debug);
+                                    if (deleted)
+                                    {
+                                        Logging.Add(null, "calendarSynchronize::SynchronizeCalendarsOutlook2Google()",
+                                                   "Google calendar item deleted.", title +
+                                                   "Google ID: " + syncStateItem.GoogleID, MessageType.Debug);
 
-                                    listGoogleCalendarItems.Remove(countGoogleItemInList);
+                                        listGoogleCalendarItems.Remove(countGoogleItemInList);
 
-                                    errorList.Add(syncStateItem.GoogleID);
+                                        errorList.Add(syncStateItem.GoogleID);
+                                    }
 
                                     errorCode = 555;
                                 }
@@ -1162,7 +1165,7 @@ namespace DraviBex
 
             try
             {
-                doubleItemFound = listCalendarItem.Find(p => p.Title.Trim() == calendarItem.Title.Trim() &&
+                doubleItemFound = listCalendarItem.Find(p => p.Title?.Trim() == calendarItem.Title.Trim() &&
                                                     p.StartUTC.Year == calendarItem.StartUTC.Year &&
                                                     p.StartUTC.Month == calendarItem.StartUTC.Month &&
                                                     p.StartUTC.Day == calendarItem.StartUTC.Day &&
