@@ -527,7 +527,7 @@ namespace DraviBex
                     Logging.Add(null, "calendarSynchronize::SynchronizeCalendarsOutlook2Google()",
                          "Calendar items in last sync: " + syncStatesCount.ToString(), MessageType.Debug);
 
-                    int maxNumberOfEvents = listGoogleCalendarItems.Count + listOutlookCalendarItems.Count + syncStates.Count;
+                    int maxNumberOfEvents = listGoogleCalendarItems.Count + listOutlookCalendarItems.Count + syncStatesCount;
 
                     errorCode = 60;
 
@@ -1191,7 +1191,7 @@ namespace DraviBex
 
                 Logging.Add(exp, "CalendarSynchronize::FindFromList()", "Error in syncronization calendars. items:" + listCalendarItem.Count.ToString(), item, MessageType.Warning);
 
-                doubleItemFound = listCalendarItem.Find(p => p.Title.Trim() == calendarItem.Title.Trim());
+                doubleItemFound = listCalendarItem.Find(p => p.Title?.Trim() == calendarItem.Title.Trim());
             }
 
             return doubleItemFound;
