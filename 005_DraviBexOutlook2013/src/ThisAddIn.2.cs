@@ -15,6 +15,8 @@ namespace DraviBexOutlook2013
     [System.Security.Permissions.PermissionSet(System.Security.Permissions.SecurityAction.Demand, Name = "FullTrust")]
     public sealed partial class ThisAddIn : Microsoft.Office.Tools.Outlook.OutlookAddInBase
     {
+        private readonly object syncLock = new object();
+
         public ThisAddIn(Microsoft.Office.Tools.Outlook.Factory factory, IServiceProvider serviceProvider) : base(factory, serviceProvider, "AddIn", "ThisAddIn")
         {
             _TextResources = null;
@@ -49,6 +51,7 @@ namespace DraviBexOutlook2013
                     mi.Display(true);
                     break;
             }
+            aboutBox.Dispose();
         }
 
         private void Timer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
@@ -92,6 +95,7 @@ namespace DraviBexOutlook2013
                 default:
                     break;
             }
+            frm.Dispose();
         }
 
         private void _ribbonBar_OnSyncNow()
@@ -110,9 +114,10 @@ namespace DraviBexOutlook2013
                int step = 0;
                try
                {
-                   if (isSyncNow == false)
+                   bool syncRunning;
+                   lock (syncLock) { syncRunning = isSyncNow; isSyncNow = true; }
+                   if (syncRunning == false)
                    {
-                       isSyncNow = true;
                        syncCalendarComplete = false;
                        syncContactsComplete = false;
                        _ribbonBar.SetImage(0);
@@ -124,10 +129,10 @@ namespace DraviBexOutlook2013
                        String strSelContactsGm2Ol = _Settings.GetString(Key.GoogleContactLabelFromOutlook, "");
                        bool bSyncCon = false;
                        string stSynCon = _Settings.GetString(Key.SynchronizeConEnable, "");
-                       bool.TryParse(stSynCon, out bSyncCon);
+                       if (!bool.TryParse(stSynCon, out bSyncCon)) bSyncCon = true;
                        bool bSyncCal = false;
                        stSynCon = _Settings.GetString(Key.SynchronizeCalEnable, "");
-                       bool.TryParse(stSynCon, out bSyncCal);
+                       if (!bool.TryParse(stSynCon, out bSyncCal)) bSyncCal = true;
                        if (String.IsNullOrEmpty(strGoogleAccount) || (String.IsNullOrEmpty(strSelCalendarGm2Ol) && bSyncCal)
                             || (String.IsNullOrEmpty(strSelContactsGm2Ol) && bSyncCon))
                        {
@@ -144,8 +149,10 @@ namespace DraviBexOutlook2013
                            strGoogleAccount = _Settings.GoogleAccount;
                            strSelCalendarGm2Ol = _Settings.GetString(Key.GoogleCalendarFromOutlook, "");
                            strSelContactsGm2Ol = _Settings.GetString(Key.GoogleContactLabelFromOutlook, "");
-                           if (String.IsNullOrEmpty(strGoogleAccount) || String.IsNullOrEmpty(strSelCalendarGm2Ol)
-                            || String.IsNullOrEmpty(strSelContactsGm2Ol))
+                           bSyncCon = _Settings.GetBool(Key.SynchronizeConEnable, true);
+                           bSyncCal = _Settings.GetBool(Key.SynchronizeCalEnable, true);
+                           if (String.IsNullOrEmpty(strGoogleAccount) || (String.IsNullOrEmpty(strSelCalendarGm2Ol) && bSyncCal)
+                            || (String.IsNullOrEmpty(strSelContactsGm2Ol) && bSyncCon))
                            {
                                frmMessageBox mb = new frmMessageBox(
                                _TextResources.GetTextResource("SyncNow1_Capture"),
@@ -239,6 +246,10 @@ namespace DraviBexOutlook2013
                catch (System.Exception ex)
                {
                    Logging.Add(ex, "ThisAddIn::SyncNow()", "Error[" + step.ToString() + "] in syncronization.", MessageType.Error);
+                   syncContactsComplete = true;
+                   syncCalendarComplete = true;
+                   isSyncNow = false;
+                   SetState(22, 100, 100);
                }
 
                Logging.WriteLogFile();

@@ -19,6 +19,7 @@ namespace DraviBexOutlook2013
     public partial class ThisAddIn
     {
         bool isSyncNow = false;
+        readonly object syncLock = new object();
         bool syncContactsComplete = false;
         bool syncCalendarComplete = false;
         List<string> _TextResources = new List<string>();
@@ -34,9 +35,9 @@ namespace DraviBexOutlook2013
             apSetting.Read();
 
             string appLanguage = apSetting.GetString(Key.Language, "");
-            if(string.IsNullOrEmpty(appLanguage))
+            if(_TextResources.Count == 0) // the stored language, else Office's; the texts in it
             {
-                switch (Application.LanguageSettings[Microsoft.Office.Core.MsoAppLanguageID.msoLanguageIDUI])
+                switch (string.IsNullOrEmpty(appLanguage) ? Application.LanguageSettings[Microsoft.Office.Core.MsoAppLanguageID.msoLanguageIDUI] : (appLanguage == "de" ? 1031 : 1033))
                 {
                     case 1031: // deutsch
                         appLanguage = "de";
@@ -98,6 +99,7 @@ namespace DraviBexOutlook2013
                     + "Bitte nicht löschen " + Environment.NewLine + "App ID: " + apSetting.GetString(Key.License,"");
                 oMailItem.Display(true);
             }
+            fmAboutBox.Dispose();
         }
 
         /// <summary>
@@ -140,6 +142,7 @@ namespace DraviBexOutlook2013
 
             if (frmWizard1.Result == 1)
                 PrepareEMailUnlock();
+            frmWizard1.Dispose();
         }
 
         private void _ribbonBar_OnSyncNow()
@@ -163,11 +166,12 @@ namespace DraviBexOutlook2013
             int section = 0;
             try
             {
-                if (!isSyncNow)
+                bool syncRunning;
+                lock (syncLock) { syncRunning = isSyncNow; isSyncNow = true; }
+                if (!syncRunning)
                 {
                     Settings apSetting = new Settings();
                     apSetting.Read();
-                    isSyncNow = true;
                     syncCalendarComplete = false;
                     syncContactsComplete = false;
                     
@@ -181,10 +185,10 @@ namespace DraviBexOutlook2013
                     string gclfo = apSetting.GetString(Key.GoogleContactLabelFromOutlook, "");
                     bool boolCon = false;
                     string cCon = apSetting.GetString(Key.SynchronizeConEnable, "");
-                    bool.TryParse(cCon, out boolCon);
+                    if (!bool.TryParse(cCon, out boolCon)) boolCon = true;
                     bool boolCal = false;
                     cCon = apSetting.GetString(Key.SynchronizeCalEnable, "");
-                    bool.TryParse(cCon, out boolCal);
+                    if (!bool.TryParse(cCon, out boolCal)) boolCal = true;
 
                     if ((string.IsNullOrEmpty(gac) || (string.IsNullOrEmpty(gcfo) && boolCal)) || (string.IsNullOrEmpty(gclfo) && boolCon))
                     {
@@ -194,11 +198,14 @@ namespace DraviBexOutlook2013
                         if (frmWizard1.Result == 1)
                             PrepareEMailUnlock();
 
+                        apSetting.Read();
                         gac = apSetting.Data.GoogleAccount;
                         gcfo = apSetting.GetString(Key.GoogleCalendarFromOutlook, "");
                         gclfo = apSetting.GetString(Key.GoogleContactLabelFromOutlook, "");
+                        boolCon = apSetting.GetBool(Key.SynchronizeConEnable, true);
+                        boolCal = apSetting.GetBool(Key.SynchronizeCalEnable, true);
 
-                        if ((string.IsNullOrEmpty(gac) || string.IsNullOrEmpty(gcfo)) || string.IsNullOrEmpty(gclfo))
+                        if ((string.IsNullOrEmpty(gac) || (string.IsNullOrEmpty(gcfo) && boolCal)) || (string.IsNullOrEmpty(gclfo) && boolCon))
                         {
                             frmMessageBox frmMessageBox = new frmMessageBox(_TextResources[3], _TextResources[0], _TextResources[2], _TextResources[1], _TextResources[4], false, "", false, "");
                             DialogResult dr = frmMessageBox.ShowDialog();
@@ -279,7 +286,10 @@ namespace DraviBexOutlook2013
             catch (Exception ex)
             {
                 Logging.Add(ex, "ThisAddIn::SyncNow()", "Error[" + section.ToString() + "] in syncronization.", MessageType.Error);
+                syncContactsComplete = true;
+                syncCalendarComplete = true;
                 isSyncNow = false;
+                SetState(22, 100, 100);
             }
                   
             Logging.WriteLogFile();

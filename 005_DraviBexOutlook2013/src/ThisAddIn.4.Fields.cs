@@ -15,6 +15,7 @@ namespace DraviBexOutlook2013
         private List<string> _TextResources;
         private TimeZoneInfo AppTimeZoneInfo;
         private bool isSyncNow = false;
+        private readonly object syncLock = new object();
         private bool syncCalendarComplete = false;
         private bool syncContactsComplete = false;
         private int timer = 0;

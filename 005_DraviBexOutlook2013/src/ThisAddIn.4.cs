@@ -34,14 +34,14 @@ namespace DraviBexOutlook2013
             // Read settings and start gui
             _Settings.Read();
 
-            // Language
+            // Language: the stored one, else Office's; the texts in it
             string language = _Settings.GetString(Key.Language, "");
-            if (String.IsNullOrEmpty(language))
+            if (_TextResources.Count == 0)
             {
                 const int germanLanguageID = 1031;
                 const int englishLanguageID = 1033;
 
-                switch (Application.LanguageSettings[MsoAppLanguageID.msoLanguageIDUI])
+                switch (String.IsNullOrEmpty(language) ? Application.LanguageSettings[MsoAppLanguageID.msoLanguageIDUI] : (language == "de" ? germanLanguageID : englishLanguageID))
                 {
                     case germanLanguageID:
                         language = "de";
@@ -109,6 +109,7 @@ namespace DraviBexOutlook2013
                 oMailItem.Body = "" + Environment.NewLine + Environment.NewLine + Environment.NewLine + "Bitte nicht löschen " + Environment.NewLine + "App ID: " + _Settings.GetString(Key.License, ""); ;
                 oMailItem.Display(true);
             }
+            dlg.Dispose();
         }
 
         void Timer_Elapsed(object sender, ElapsedEventArgs e)
@@ -149,6 +150,7 @@ namespace DraviBexOutlook2013
             {
                 PrepareEMailUnlock();
             }
+            _frmWizard1.Dispose();
         }
 
         void _ribbonBar_OnSyncNow()
@@ -170,9 +172,10 @@ namespace DraviBexOutlook2013
             int step = 0;
             try
             {
-                if (!isSyncNow)
+                bool syncRunning;
+                lock (syncLock) { syncRunning = isSyncNow; isSyncNow = true; }
+                if (!syncRunning)
                 {
-                    isSyncNow = true;
                     syncCalendarComplete = false;
                     syncContactsComplete = false;
                     _ribbonBar.SetImage(RepeatStatus.RepeatStatusInit);
@@ -189,9 +192,9 @@ namespace DraviBexOutlook2013
                     string calendarName = _Settings.GetString(Key.GoogleCalendarFromOutlook, "");
                     string contactLabel = _Settings.GetString(Key.GoogleContactLabelFromOutlook, "");
                     bool contactsEnabled = false;
-                    bool.TryParse(_Settings.GetString(Key.SynchronizeConEnable, ""), out contactsEnabled);
+                    if (!bool.TryParse(_Settings.GetString(Key.SynchronizeConEnable, ""), out contactsEnabled)) contactsEnabled = true;
                     bool calendarEnabled = false;
-                    bool.TryParse(_Settings.GetString(Key.SynchronizeCalEnable, ""), out calendarEnabled);
+                    if (!bool.TryParse(_Settings.GetString(Key.SynchronizeCalEnable, ""), out calendarEnabled)) calendarEnabled = true;
                     if (String.IsNullOrEmpty(googleAccount) || (String.IsNullOrEmpty(calendarName) && calendarEnabled) || (String.IsNullOrEmpty(contactLabel) && contactsEnabled))
                     {
                         frmWizard1 _frmWizard1 = new frmWizard1(Application, _Settings);
@@ -203,7 +206,9 @@ namespace DraviBexOutlook2013
                         googleAccount = _Settings.Data.GoogleAccount;
                         calendarName = _Settings.GetString(Key.GoogleCalendarFromOutlook, "");
                         contactLabel = _Settings.GetString(Key.GoogleContactLabelFromOutlook, "");
-                        if (String.IsNullOrEmpty(googleAccount) || String.IsNullOrEmpty(calendarName) || String.IsNullOrEmpty(contactLabel))
+                        contactsEnabled = _Settings.GetBool(Key.SynchronizeConEnable, true);
+                        calendarEnabled = _Settings.GetBool(Key.SynchronizeCalEnable, true);
+                        if (String.IsNullOrEmpty(googleAccount) || (String.IsNullOrEmpty(calendarName) && calendarEnabled) || (String.IsNullOrEmpty(contactLabel) && contactsEnabled))
                         {
                             frmMessageBox MessageBox = new frmMessageBox(
                                 _TextResources[3],
@@ -318,6 +323,9 @@ namespace DraviBexOutlook2013
                  "ThisAddIn::SyncNow()",
                  "Error[" + step.ToString() + "] in syncronization.",
                 MessageType.Error);
+                syncContactsComplete = true;
+                syncCalendarComplete = true;
+                SetState(22, 100, 100);
             }
             Logging.WriteLogFile();
         }

@@ -21,6 +21,7 @@ namespace DraviBexOutlook2013
         private TextResources _TextResources = null;
         private Settings _Settings = new Settings();
         private bool isSyncNow = false;
+        private readonly object syncLock = new object();
         private bool syncContactsComplete = false;
         private bool syncCalendarComplete = false;
         private int timer = 36;
@@ -45,6 +46,7 @@ namespace DraviBexOutlook2013
                     "App ID: " + _Settings.GetString(Key.License, "");
                 oMsg.Display(true);   
             }
+            aboutBox.Dispose();
         }
 
         private Assembly CurrentDomain_AssemblyResolve(object sender, ResolveEventArgs args)
@@ -78,6 +80,7 @@ namespace DraviBexOutlook2013
         {
             frmWizard1 wizard = new frmWizard1(Application, _Settings, _TextResources);
             wizard.ShowDialog();
+            wizard.Dispose();
         }
 
         private void _ribbonBar_OnSyncNow()
@@ -100,9 +103,10 @@ namespace DraviBexOutlook2013
                     int iErrorCode = 0;
                     try
                     {
-                        if (!isSyncNow)
+                        bool syncRunning;
+                        lock (syncLock) { syncRunning = isSyncNow; isSyncNow = true; }
+                        if (!syncRunning)
                         {
-                            isSyncNow = true;
                             syncCalendarComplete = false;
                             syncContactsComplete = false;
                             this._ribbonBar.SetImage(0);
@@ -198,6 +202,10 @@ namespace DraviBexOutlook2013
                     {
                         Logging.Add(ex, "ThisAddIn::SyncNow()",
                                 "Error[" + iErrorCode.ToString() + "] in syncronization.", MessageType.ERROR);
+                        thisaddin.isSyncNow = false;
+                        this.syncCalendarComplete = true;
+                        this.syncContactsComplete = true;
+                        thisaddin.SetState((int)SyncronizeState.CONTACTS_PUT_GOOGLE, 100, 100);
                     }
                     webAccess_end.TransferLogging(application_end, key);
                     DraviBex.Common.Logging.WriteLogFile();

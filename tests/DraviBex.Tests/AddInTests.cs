@@ -18,7 +18,7 @@ namespace DraviBex.Tests
 {
     /// <summary>
     /// The add-in started once in the host, as Outlook starts it once in a process (Globals takes one add-in only): on its
-    /// own folder, signed in, configured for both syncs, with the license server stand-in refusing the check.
+    /// own folder, signed in, configured for both syncs, its language stored, with the license server stand-in refusing the check.
     /// </summary>
     public sealed class AddInFixture : IDisposable
     {
@@ -38,6 +38,7 @@ namespace DraviBex.Tests
             Settings.Set(Key.SynchronizeConEnable, "True");
             Settings.Set(Key.GoogleCalendarFromOutlook, Account);
             Settings.Set(Key.GoogleContactLabelFromOutlook, "No Label");
+            Settings.Set(Key.Language, "en");
             Settings.Write();
 
             HttpListener licenseServer = LicenseServer.Start(port);
@@ -119,6 +120,30 @@ namespace DraviBex.Tests
             string google = File.ReadAllText(Path.Combine(addIn.Folder, "google", AddInFixture.Account + ".json"));
             Assert.Contains("Dentist", google);
             Assert.Contains("Muster", google);
+        }
+
+        [Fact]
+        public void SynchronizeWithoutAccountShowsTheConfigurationErrorWhenTheWizardIsCancelled()
+        {
+            Settings addInSettings = addIn.Host.Ribbons.OfType<Ribbon_Bar>().Single().Settings;
+            RibbonButton state = Button("btnState");
+            state.Image = null;
+            addInSettings.Data.GoogleAccount = "";
+            try
+            {
+                var windows = Modal.Answer(() =>
+                {
+                    Button("btnSync").PerformClick();
+                    Wait(() => { System.Windows.Forms.Application.DoEvents(); return state.Image == Resources.warning; });
+                }, "btnCancel");
+                Assert.StartsWith("Error in Configuration - Synchronization stopped", Assert.Single(windows));
+                Assert.Equal("State", state.Label);
+            }
+            finally
+            {
+                addInSettings.Data.GoogleAccount = AddInFixture.Account;
+                addInSettings.Write();
+            }
         }
 
         [Fact]
