@@ -282,8 +282,7 @@ namespace DraviBex.Google
             }
             catch (GDataRequestException GDataException)
             {
-                string resString = GDataException.ResponseString;
-                if (resString.Contains("Contact not found."))
+                if (GDataException.ResponseString.Contains("Contact not found."))
                 Logging.Add(GDataException, "GoogleContacts::GetContactItem2", "GDataRequestException-Information", " Response string: " + GDataException.ResponseString, MessageType.Debug);
                 else
                 Logging.Add(GDataException, "GoogleContacts::GetContactItem2", "GDataRequestException-Error", "Response string: " + GDataException.ResponseString, MessageType.Error);
@@ -364,7 +363,7 @@ namespace DraviBex.Google
                 foreach (DraviBex.Common.CoIEmail ciEmail in contactItem.Emails)
                 {
                     Step = "31";
-                    var addNewCoIEmail = false;
+                    var emailFound = false;
                     if (contact.Emails != null)
                         for (int i = 0; i < contact.Emails.Count; i++)
                         {
@@ -373,7 +372,7 @@ namespace DraviBex.Google
                                 var eM = contact.Emails[i];
                                 if ((eM != null) && (!string.IsNullOrEmpty(eM.Address)) && (eM.Address == ciEmail.Email))
                                 {
-                                    addNewCoIEmail = true;
+                                    emailFound = true;
                                     if (string.IsNullOrEmpty(eM.Label)) eM.Rel = GetRelationShip(ciEmail.RelationShip);
                                 }
                             }
@@ -383,7 +382,7 @@ namespace DraviBex.Google
                             }
                         }
                     Step = "32";
-                    if (!addNewCoIEmail)
+                    if (!emailFound)
                     {
                         contact.Emails.Add(new global::Google.GData.Extensions.EMail
                         {
@@ -417,20 +416,20 @@ namespace DraviBex.Google
                 foreach (DraviBex.Common.CoIPhoneNumber ciPhoneNumber in contactItem.Phones)
                 {
                     Step = "51";
-                    var addNewCoIPhoneNumber = false;
+                    var phoneNumberFound = false;
                     if (contact.Phonenumbers != null)
                         for (int i = 0; i < contact.Phonenumbers.Count(); i++)
                         {
                             var phoneNumber = contact.Phonenumbers[i];
                             if ((phoneNumber != null) && (!string.IsNullOrEmpty(phoneNumber.Value)) && (phoneNumber.Value == ciPhoneNumber.PhoneNumber))
                             {
-                                addNewCoIPhoneNumber = true;
+                                phoneNumberFound = true;
                                 Step = "51 (" + ciPhoneNumber.RelationShip.ToString() + ")";
                                 if (string.IsNullOrEmpty(phoneNumber.Label)) phoneNumber.Rel = GetRelationShip(ciPhoneNumber.RelationShip);
                             }
                         }
                     Step = "52";
-                    if (!addNewCoIPhoneNumber)
+                    if (!phoneNumberFound)
                     {
                         contact.Phonenumbers.Add(new global::Google.GData.Extensions.PhoneNumber
                         {
@@ -481,7 +480,7 @@ namespace DraviBex.Google
                 }
 
                 Step = "100";
-                var updatedContact = (global::Google.Contacts.Contact)contactsRequest.Update(contact);
+                var updatedContact = contactsRequest.Update(contact);
                 uTime = updatedContact.Updated;
             }
             catch (global::Google.GData.Client.GDataVersionConflictException GDataConflictException)
@@ -501,7 +500,7 @@ namespace DraviBex.Google
 
         private StructuredPostalAddress CreateNewPostalAdress(CIAdress cia)
         {
-            var spa = new StructuredPostalAddress()
+            return new StructuredPostalAddress()
             {
                 Rel = GetRelationShip(cia.RelationShip),
                 Primary=false,
@@ -511,7 +510,6 @@ namespace DraviBex.Google
                 Postcode = cia.Postcode,
                 Country = cia.Country
             };
-            return spa;
         }
 
         /// <summary>
@@ -595,7 +593,7 @@ namespace DraviBex.Google
 
                 Step = 100;
                 var entryUri = new Uri(ContactsQuery.CreateContactsUri("default"));
-                var createdEntry = (global::Google.Contacts.Contact)contactsRequest.Insert(entryUri, contact);
+                var createdEntry = contactsRequest.Insert(entryUri, contact);
 
                 Step = 120;
                 return CovertGoogleContact2ContactItem(createdEntry);
@@ -683,7 +681,7 @@ namespace DraviBex.Google
                     DateTime tempTime = new DateTime(1972,6,8);                    
                     if (DateTime.TryParse(googleContact.ContactEntry.Birthday, out tempTime))
                     {
-                        cic.Birthday = (DateTime)tempTime;
+                        cic.Birthday = tempTime;
                     }
                 }
                 if (!string.IsNullOrEmpty(googleContact.Content))
@@ -805,8 +803,7 @@ namespace DraviBex.Google
                 ngroup.Title = groupName;
 
                 string uri = "https://www.google.com/m8/feeds/groups/" + _Settings.GoogleAccount + "/full/";
-                var createdGroup = (global::Google.Contacts.Group)contactsRequest.Insert(new Uri(uri), ngroup);
-                return createdGroup;
+                return contactsRequest.Insert(new Uri(uri), ngroup);
             }
             catch (Exception e)
             {

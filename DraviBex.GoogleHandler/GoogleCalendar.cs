@@ -20,7 +20,7 @@ namespace DraviBex.GoogleHandler
         private CalendarService calendarConnection = null;
         private readonly Settings _Settings = new Settings();
         private string CalendarTimeZone = string.Empty;
-        private string CalendarTimeZoneID = string.Empty;
+        private string TimeZoneCalendarID = string.Empty;
         private readonly List<GoogleCalendarInfo> Calendars = new List<GoogleCalendarInfo>();
         private readonly List<GoogleCalendarDefaultReminder> listGoogleCalendarDefaultReminder = new List<GoogleCalendarDefaultReminder>();
 
@@ -293,10 +293,10 @@ namespace DraviBex.GoogleHandler
         /// <returns></returns>
         public string GetCalendarTimeZone(string calendarID = "")
         {
-            if (string.IsNullOrEmpty(CalendarTimeZone) || CalendarTimeZoneID != calendarID)
+            if (string.IsNullOrEmpty(CalendarTimeZone) || TimeZoneCalendarID != calendarID)
             {
                 CalendarTimeZone = string.Empty;
-                CalendarTimeZoneID = calendarID;
+                TimeZoneCalendarID = calendarID;
                 var items = calendarConnection.CalendarList.List().Execute().Items;
 
                 foreach (var c in items)
@@ -367,8 +367,7 @@ namespace DraviBex.GoogleHandler
                 Logging.Add(ex, "GoogleCalendar::GetAllCalendarItems1", "Error", "Calendar: " + GetCalendarNameFromID(calendarID), MessageType.rwError);
             }
 
-            List<CalendarItem> ret2 = ret.OrderBy(p => p.StartUTC).ToList();
-            return ret2;
+            return ret.OrderBy(p => p.StartUTC).ToList();
         }
 
 
@@ -435,16 +434,16 @@ namespace DraviBex.GoogleHandler
 
             try
             {
-                int sharePropertyExceeded = CalendarIsWriteProtected(calendarID);
+                int writeAccess = CalendarIsWriteProtected(calendarID);
 
                 errStep = 11;
-                if (sharePropertyExceeded == 1)
+                if (writeAccess == 1)
                 {
                     Logging.Add(null, "GoogleCalendar::CreateCalendarItem", "Warning: calendar does not exist.", "Calendar: " + GetCalendarNameFromID(calendarID) + " Title: '" + item.AsString() + "' Start: " + item.StartUTC.ToString(), MessageType.rwWarning);
                     return null;
                 }
 
-                if (sharePropertyExceeded == 2)
+                if (writeAccess == 2)
                 {
                     Logging.Add(null, "GoogleCalendar::CreateCalendarItem", "Warning: calendar is write protected.", "Calendar: " + GetCalendarNameFromID(calendarID) + "Title: '" + item.AsString() + "' Start: " + item.StartUTC.ToString(), MessageType.rwWarning);
                     return null;
@@ -552,15 +551,15 @@ namespace DraviBex.GoogleHandler
         {
             try
             {
-                int sharePropertyExceeded = CalendarIsWriteProtected(calendarID);
+                int writeAccess = CalendarIsWriteProtected(calendarID);
 
-                if (sharePropertyExceeded == 1)
+                if (writeAccess == 1)
                 {
                     Logging.Add(null, "GoogleCalendar::DeleteAllCalendarEvents", "Warning: claendar does not exist.", "Calendar: " + GetCalendarNameFromID(calendarID), MessageType.rwWarning);
                     return;
                 }
 
-                if (sharePropertyExceeded == 2)
+                if (writeAccess == 2)
                 {
                     Logging.Add(null, "GoogleCalendar::DeleteAllCalendarEvents", "Warning: claendar is write protected.", "Calendar: " + GetCalendarNameFromID(calendarID), MessageType.rwWarning);
                     return;
@@ -574,10 +573,9 @@ namespace DraviBex.GoogleHandler
 
                 if (events.Items != null && events.Items.Count > 0)
                 {
-                    int count = events.Items.Count;
                     foreach (Event eventItem in events.Items)
                     {
-                        DeleteCalendarItem(eventItem.Id, calendarID); count--;
+                        DeleteCalendarItem(eventItem.Id, calendarID);
                     }
                 }
             }
@@ -601,15 +599,15 @@ namespace DraviBex.GoogleHandler
             {
                 if (existingCalendarItem == null) return true;
 
-                int sharePropertyExceeded = CalendarIsWriteProtected(calendarID);
+                int writeAccess = CalendarIsWriteProtected(calendarID);
 
-                if (sharePropertyExceeded == 1)
+                if (writeAccess == 1)
                 {
                     Logging.Add(null, "GoogleCalendar::DeleteCalendarItem", "Warning: claendar does not exist.", "Calendar: " + GetCalendarNameFromID(calendarID) + " Title: '" + existingCalendarItem.AsString() + "' Start: " + existingCalendarItem.StartUTC.ToString(), MessageType.rwWarning);
                     return false;
                 }
 
-                if (sharePropertyExceeded == 2)
+                if (writeAccess == 2)
                 {
                     Logging.Add(null, "GoogleCalendar::DeleteCalendarItem", "Warning: claendar is write protected.", "Calendar: " + GetCalendarNameFromID(calendarID) + " Title: '" + existingCalendarItem.AsString() + "' Start: " + existingCalendarItem.StartUTC.ToString(), MessageType.rwWarning);
                     return false;
@@ -617,7 +615,7 @@ namespace DraviBex.GoogleHandler
 
                 if (existingCalendarItem.ToSynchronize(_Settings))
                 {
-                    string item = calendarConnection.Events.Delete(calendarID, googleID).Execute();
+                    calendarConnection.Events.Delete(calendarID, googleID).Execute();
                 }
 
             }
@@ -656,15 +654,15 @@ namespace DraviBex.GoogleHandler
 
             try
             {
-                int sharePropertyExceeded = CalendarIsWriteProtected(calendarID);
+                int writeAccess = CalendarIsWriteProtected(calendarID);
 
                 errStep = 20;
-                if (sharePropertyExceeded == 1)
+                if (writeAccess == 1)
                 {
                     Logging.Add(null, "GoogleCalendar::UpdateCalenderItem", "Warning: claendar does not exist.", "Calendar: " + GetCalendarNameFromID(calendarID) + " Title: '" + calendarItem.AsString() + "' Start: " + calendarItem.StartUTC.ToString(), MessageType.rwWarning);
                     return null;
                 }
-                if (sharePropertyExceeded == 2)
+                if (writeAccess == 2)
                 {
                     Logging.Add(null, "GoogleCalendar::UpdateCalenderItem", "Warning: claendar is write protected.", "Calendar: " + GetCalendarNameFromID(calendarID) + " Title: '" + calendarItem.AsString() + "' Start: " + calendarItem.StartUTC.ToString(), MessageType.rwWarning);
                     return null;
@@ -905,7 +903,7 @@ namespace DraviBex.GoogleHandler
                 {
                     string sDate = string.Empty;
                     var startUTC = ret.StartUTC;
-                    if (startUTC != null) sDate = ((DateTime)startUTC).ToString("yyyy-MM-dd HH:mm:ss");
+                    if (startUTC != null) sDate = startUTC.ToString("yyyy-MM-dd HH:mm:ss");
 
                     Logging.Add(null, "GoogleCalendar::ConvertEvent2CalendarItem", "Untitled events can cause problems.", "See start UTC time: " + sDate, MessageType.rwWarning);
                 }
@@ -923,7 +921,7 @@ namespace DraviBex.GoogleHandler
                         var end = DateTime.ParseExact(ev.End.Date, "yyyy-MM-dd", CultureInfo.InvariantCulture);
                         if (end != null)
                         {
-                            ret.EndUTC = (DateTime)end;
+                            ret.EndUTC = end;
                             errValue += "End1: " + ret.EndUTC.ToString("yyyy-MM-dd HH:mm:ss") + ", ";
                         }
                         else
@@ -1122,11 +1120,9 @@ namespace DraviBex.GoogleHandler
                         endDate = DateTime.SpecifyKind(calendarItem.EndUTC.AddHours(1), DateTimeKind.Utc);    // Add Utc info
                     }
 
-                    EventDateTime dStart = new EventDateTime() { DateTimeRaw = startDate.ToString("o"), TimeZone = calendarTimeZone };   // https://kb.codesync.com/portal/de/kb/articles/wie-konvertiere-ich-utc-sek-in-ein-anderes-zeitformat-z-b-iso8601-ics-zoho-crm 2021-09-18T16:00:00Z
-                    googleEvent.Start = dStart;
+                    googleEvent.Start = new EventDateTime() { DateTimeRaw = startDate.ToString("o"), TimeZone = calendarTimeZone };   // https://kb.codesync.com/portal/de/kb/articles/wie-konvertiere-ich-utc-sek-in-ein-anderes-zeitformat-z-b-iso8601-ics-zoho-crm 2021-09-18T16:00:00Z
 
-                    EventDateTime dEnd = new EventDateTime() { DateTimeRaw = endDate.ToString("o"), TimeZone = calendarTimeZone };
-                    googleEvent.End = dEnd;
+                    googleEvent.End = new EventDateTime() { DateTimeRaw = endDate.ToString("o"), TimeZone = calendarTimeZone };
                 }
 
                 // TITLE of appointment/task

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Google.Apis.PeopleService.v1;
-using fDateTime = System.DateTime;
 using System.Net;
 using DraviBex.Common;
 using Google;
@@ -130,7 +129,6 @@ namespace DraviBex.GoogleHandler
 
             try
             {
-                int i = 1;
                 var contatItems = GetAllContactItems(null).OrderBy(p => p.FamilyName);
 
                 if (contatItems != null)
@@ -139,7 +137,6 @@ namespace DraviBex.GoogleHandler
                     foreach (ContactItem item in contatItems)
                     {
                         m_Result.Add(item);
-                        i++;
                     }
                 }
 
@@ -190,8 +187,7 @@ namespace DraviBex.GoogleHandler
                 }
             }
 
-            string HttpStatusCode = ex.HttpStatusCode.ToString();
-            string result = "' Statuscode: '" + HttpStatusCode + "' Message: '" + ex.Message + "' IExcept: '" + innerEx + "', Errors: " + errors;
+            string result = "' Statuscode: '" + ex.HttpStatusCode.ToString() + "' Message: '" + ex.Message + "' IExcept: '" + innerEx + "', Errors: " + errors;
             return result;
         }
 
@@ -403,10 +399,10 @@ namespace DraviBex.GoogleHandler
             return result;
         }
 
-        public fDateTime Update(string resourcenName, ContactItem contactItem)
+        public DateTime Update(string resourcenName, ContactItem contactItem)
         {
             int step = 0;
-            fDateTime result = new System.DateTime(1972, 06, 08);
+            DateTime result = new DateTime(1972, 06, 08);
             string rName = "-";
 
             try
@@ -433,7 +429,7 @@ namespace DraviBex.GoogleHandler
                     rName = result1.ResourceName;
                     step = 110;
                     var d = DateTime.Parse(result1.Metadata.Sources.FirstOrDefault().UpdateTimeRaw, null, System.Globalization.DateTimeStyles.RoundtripKind);
-                    result = new fDateTime(d.Year, d.Month, d.Day, d.Hour, d.Minute, d.Second);
+                    result = new DateTime(d.Year, d.Month, d.Day, d.Hour, d.Minute, d.Second);
                 }
             }
             catch (Google.GoogleApiException gEx)
@@ -474,7 +470,6 @@ namespace DraviBex.GoogleHandler
             }
             try
             {
-                ContactItem newCItem = null;
                 step = 10;
                 Google.Apis.PeopleService.v1.Data.Person person = ConvertContactItem2Person(contactItem);
                 step = 20;
@@ -482,8 +477,7 @@ namespace DraviBex.GoogleHandler
                 step = 30;
                 var result = req.Execute();
                 step = 40;
-                newCItem = ConvertGooglePerson2ContactItem(result);
-                return newCItem;
+                return ConvertGooglePerson2ContactItem(result);
             }
             catch (Google.GoogleApiException gEx)
             {
@@ -599,7 +593,6 @@ namespace DraviBex.GoogleHandler
             person.Biographies = biographies;
 
             // EMail
-            List<Google.Apis.PeopleService.v1.Data.EmailAddress> mails = new List<Google.Apis.PeopleService.v1.Data.EmailAddress>();
             if (person.EmailAddresses == null) person.EmailAddresses = new List<Google.Apis.PeopleService.v1.Data.EmailAddress>();
             else person.EmailAddresses.Clear();
             foreach (var m in contactItem.Emails)
@@ -612,7 +605,6 @@ namespace DraviBex.GoogleHandler
             }
 
             // Telefon
-            List<Google.Apis.PeopleService.v1.Data.PhoneNumber> pn = new List<Google.Apis.PeopleService.v1.Data.PhoneNumber>();
             if (person.PhoneNumbers == null) person.PhoneNumbers = new List<Google.Apis.PeopleService.v1.Data.PhoneNumber>();
             else person.PhoneNumbers.Clear();
             foreach (var n in contactItem.Phones)
@@ -625,7 +617,6 @@ namespace DraviBex.GoogleHandler
             }
 
             // Adressen
-            List<Google.Apis.PeopleService.v1.Data.Address> ad = new List<Google.Apis.PeopleService.v1.Data.Address>();
             if (person.Addresses == null) person.Addresses = new List<Google.Apis.PeopleService.v1.Data.Address>();
             else person.Addresses.Clear();
             foreach (var a in contactItem.Adresses)
@@ -684,7 +675,7 @@ namespace DraviBex.GoogleHandler
                             int dd = date.Day.GetValueOrDefault();
                             if (year > 0 && month > 0 && dd > 0)
                             {
-                                cItem.Birthday = new fDateTime(year, month, dd);
+                                cItem.Birthday = new DateTime(year, month, dd);
                             }
                             else
                             {
@@ -698,10 +689,10 @@ namespace DraviBex.GoogleHandler
                         else if (!string.IsNullOrEmpty(person.Birthdays[0].Text))
                         {
                             // try to get text version
-                            fDateTime result;
-                            if (fDateTime.TryParse(person.Birthdays[0].Text, out result))
+                            DateTime result;
+                            if (DateTime.TryParse(person.Birthdays[0].Text, out result))
                             {
-                                cItem.Birthday = new fDateTime(result.Year, result.Month, result.Day);
+                                cItem.Birthday = new DateTime(result.Year, result.Month, result.Day);
                             }
                             else
                             {
@@ -788,9 +779,7 @@ namespace DraviBex.GoogleHandler
                     m_Result.Add(new P(g.ResourceName, g.FormattedName));
             }
 
-            List<P> m_resultSorted = m_Result.OrderBy(p => p.V).ToList();
-
-            return m_resultSorted;
+            return m_Result.OrderBy(p => p.V).ToList();
         }
 
         public List<P> GetAllUserSpecificContactGroups()
