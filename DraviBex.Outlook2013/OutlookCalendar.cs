@@ -20,7 +20,7 @@ namespace DraviBex.Outlook2013
 
         public List<string> GetSharedCalendarFolder()
         {
-            List<string> uret_Value = new List<string>();
+            List<string> result = new List<string>();
             try
             {
                 Microsoft.Office.Interop.Outlook.Folders subFolders = _Application.Session.Folders;
@@ -32,7 +32,7 @@ namespace DraviBex.Outlook2013
                         {
                             string path = folder.FullFolderPath;
                             if (path.IndexOf("\\", 2) > 0)
-                                uret_Value.Add(folder.FullFolderPath);
+                                result.Add(folder.FullFolderPath);
                         }
                     }
                 
@@ -42,11 +42,11 @@ namespace DraviBex.Outlook2013
             {
                 Common.Logging.Add(ex, "OutlookCalendar::GetSharedCalendarFolder()", "Error get shared folder.", string.Empty, MessageType.Error);
             }
-            return uret_Value;
+            return result;
         }
         public List<string> GetSharedCalendarFolder2()
         {
-            List<string> uret_Value = new List<string>();
+            List<string> result = new List<string>();
             try
             {
                 Microsoft.Office.Interop.Outlook.AddressEntry addrEntry = _Application.Session.CurrentUser.AddressEntry;
@@ -62,14 +62,14 @@ namespace DraviBex.Outlook2013
                             {
                                 try
                                 {
-                                    Microsoft.Office.Interop.Outlook.Folder folder2 = _Application.Session.GetSharedDefaultFolder(recip, Microsoft.Office.Interop.Outlook.OlDefaultFolders.olFolderCalendar) as Microsoft.Office.Interop.Outlook.Folder;
-                                    if (folder2 != null)
+                                    Microsoft.Office.Interop.Outlook.Folder managerCalendar = _Application.Session.GetSharedDefaultFolder(recip, Microsoft.Office.Interop.Outlook.OlDefaultFolders.olFolderCalendar) as Microsoft.Office.Interop.Outlook.Folder;
+                                    if (managerCalendar != null)
                                     {
-                                        uret_Value.Add(folder2.FullFolderPath);
-                                        foreach (Microsoft.Office.Interop.Outlook.Folder folder in folder2.Folders)
+                                        result.Add(managerCalendar.FullFolderPath);
+                                        foreach (Microsoft.Office.Interop.Outlook.Folder folder in managerCalendar.Folders)
                                         {
                                             if (folder != null)
-                                                uret_Value.Add(folder.FullFolderPath);
+                                                result.Add(folder.FullFolderPath);
                                         }
                                     }
 
@@ -87,7 +87,7 @@ namespace DraviBex.Outlook2013
             {
                 Common.Logging.Add(ex, "OutlookCalendar::GetSharedCalendarFolder2()", "Error getting shared folder", MessageType.Error);
             }
-            return uret_Value;
+            return result;
         }
         /// <summary>
         /// Gets a calendar-only folders.
@@ -95,7 +95,7 @@ namespace DraviBex.Outlook2013
         /// <param name="storeName">Name of the Outlook store.</param>
         public List<string> GetCalendarFolders(string storeName)
         {
-            List<string> uret_Value = new List<string>();
+            List<string> result = new List<string>();
             try
             {
                 OutlookBasics outlook = new OutlookBasics(_Application);
@@ -115,8 +115,7 @@ namespace DraviBex.Outlook2013
                         {
                             if (folder != null)
                             {
-                                string name = folder.FullFolderPath;
-                                uret_Value.Add(name);
+                                result.Add(folder.FullFolderPath);
                             }
                         }
                     }
@@ -126,26 +125,26 @@ namespace DraviBex.Outlook2013
             {
                 Common.Logging.Add(ex, "OutlookCalendar::GetCalendarFolders()", "Get Outlook calendar folder", "Store:" + storeName, MessageType.Info);
             }
-            return uret_Value;
+            return result;
         }
 
         public string GetCalendarDefaultFolder()
         {
-            string uret_Value = string.Empty;
+            string result = string.Empty;
             OutlookBasics outlook = new OutlookBasics(_Application);
             Outlook.Store store = outlook.GetDefaultStore();
             if (store != null)
             {
                 Outlook.Folder folder = (Outlook.Folder)store.GetDefaultFolder(Outlook.OlDefaultFolders.olFolderCalendar);
                 if (folder != null)
-                    uret_Value = folder.FullFolderPath;
+                    result = folder.FullFolderPath;
             }
-            return uret_Value ;
+            return result ;
         }
 
         public string GetCalendarDefaultFolderByStore(string storeName)
         {
-            string uret_Value = string.Empty;
+            string result = string.Empty;
             try
             {
                 OutlookBasics outlook = new OutlookBasics(_Application);
@@ -159,14 +158,14 @@ namespace DraviBex.Outlook2013
                 {
                     Microsoft.Office.Interop.Outlook.MAPIFolder mapi_Folder = store.GetDefaultFolder(Microsoft.Office.Interop.Outlook.OlDefaultFolders.olFolderCalendar);
                     if (mapi_Folder != null)
-                        uret_Value = mapi_Folder.FullFolderPath;
+                        result = mapi_Folder.FullFolderPath;
                 }
             }
             catch (Exception ex)
             {
                 Common.Logging.Add(ex, "OutlookCalendar::GetCalendarDefaultFolderByStore()", "Get Outlook default calendar folder", "Store:" + storeName, MessageType.Info);
             }
-            return uret_Value;
+            return result;
         }
 
         public Outlook.Folder GetCalendarFolder(string fullFolderName)
@@ -307,19 +306,19 @@ namespace DraviBex.Outlook2013
         public ReturnValue GetAllCalendarItems(Outlook.Folder calendarFolder, bool all = false)
         {
             List<CalendarItem> result = new List<Common.CalendarItem>();
-            string name = string.Empty;
-            string error = string.Empty;
+            string message = string.Empty;
+            string detail = string.Empty;
             int progress = 0;
             int count = 0;
             try
             {
                 if (calendarFolder != null)
                 {
-                    error = "Folder: " + calendarFolder.FullFolderPath;
+                    detail = "Folder: " + calendarFolder.FullFolderPath;
                 }
                 else
                 {
-                    name = "Folder: not found.";
+                    message = "Folder: not found.";
                 }
                 DateTime start = DateTime.Now.ToUniversalTime().AddDays(_Settings.GetInt(Common.Key.SynchronizeCalStartDays, -30));
                 DateTime end = DateTime.Now.ToUniversalTime().AddDays(_Settings.GetInt(Common.Key.SynchronizeCalEndDays, 180));
@@ -332,7 +331,7 @@ namespace DraviBex.Outlook2013
                         progress = 10;
                         if (item.EndUTC < start && !item.IsRecurring) { continue; }
                         if (item.StartUTC > end) { continue; }
-                        error = "Item subject: " + item.Subject + " start: " + item.Start.ToString();
+                        detail = "Item subject: " + item.Subject + " start: " + item.Start.ToString();
                         count++;
                         progress = 20;
                         CalendarItem newItem = Convert2CalendarItem(item);
@@ -347,23 +346,23 @@ namespace DraviBex.Outlook2013
                     }
                     catch (System.Runtime.InteropServices.COMException comE)
                     {
-                        name = "COMException(" + progress.ToString() + ") getting Outlook calendar items. " + name;
-                        Common.Logging.Add(comE, "OutlookCalendar::GetAllCalendarItems1()", name, error, MessageType.Error);
-                        return new ReturnValue(1, name);
+                        message = "COMException(" + progress.ToString() + ") getting Outlook calendar items. " + message;
+                        Common.Logging.Add(comE, "OutlookCalendar::GetAllCalendarItems1()", message, detail, MessageType.Error);
+                        return new ReturnValue(1, message);
                     }
-                    catch (Exception ieE)
+                    catch (Exception ex)
                     {
-                        name = "Error(" + progress.ToString() + ") getting Outlook calendar items. " + name;
-                        Common.Logging.Add(ieE, "OutlookCalendar::GetAllCalendarItems2()", name, error, MessageType.Error);
-                        return new ReturnValue(1, name);
+                        message = "Error(" + progress.ToString() + ") getting Outlook calendar items. " + message;
+                        Common.Logging.Add(ex, "OutlookCalendar::GetAllCalendarItems2()", message, detail, MessageType.Error);
+                        return new ReturnValue(1, message);
                     }
                 }
             }
             catch (Exception e)
             {
-                name = "Error(" + progress.ToString() + ") getting Outlook calendar items. " + name;
-                Common.Logging.Add(e, "OutlookCalendar::GetAllCalendarItems3()", name, error, MessageType.Error);
-                return new ReturnValue(1, name);
+                message = "Error(" + progress.ToString() + ") getting Outlook calendar items. " + message;
+                Common.Logging.Add(e, "OutlookCalendar::GetAllCalendarItems3()", message, detail, MessageType.Error);
+                return new ReturnValue(1, message);
             }
             Common.Logging.Add(null, "OutlookCalendar::GetAllCalendarItems2()", count.ToString() + " Outlook calendar items found. To synchronize:" + result.Count.ToString() + " items.", "Folder: " + calendarFolder.FullFolderPath, MessageType.Info);
             return new ReturnValue(result);
@@ -543,7 +542,7 @@ namespace DraviBex.Outlook2013
         private ReturnValue UpdateItem(Outlook.AppointmentItem appItem, CalendarItem calendarItem)
         {
             int progress = 0;
-            string test = "-";
+            string info = "-";
             try
             {
                 //General event description
@@ -554,12 +553,12 @@ namespace DraviBex.Outlook2013
                 //Single event
                 if (calendarItem.Recurrences.Count == 0)
                 {
-                    test += "StartUTC: " + calendarItem.StartUTC.ToString();
-                    test += " EndUTC: " + calendarItem.EndUTC.ToString(); 
+                    info += "StartUTC: " + calendarItem.StartUTC.ToString();
+                    info += " EndUTC: " + calendarItem.EndUTC.ToString(); 
                     
                     if (calendarItem.AllDayEvent)
                     {
-                        test += " full day event";
+                        info += " full day event";
 
                         progress = 10;
                         appItem.AllDayEvent = true;
@@ -573,7 +572,7 @@ namespace DraviBex.Outlook2013
                         {
                             appItem.Start = new DateTime(calendarItem.EndUTC.Year, calendarItem.EndUTC.Month, calendarItem.EndUTC.Day);
                             appItem.End = new DateTime(calendarItem.EndUTC.Year, calendarItem.EndUTC.Month, calendarItem.EndUTC.Day);
-                            test = "(start>end)";
+                            info = "(start>end)";
                         }
                     }
                     else
@@ -581,7 +580,7 @@ namespace DraviBex.Outlook2013
                     {
                         progress = 15;
                         appItem.AllDayEvent = false;
-                        test += " timebased event";
+                        info += " timebased event";
                         progress = 16;
                         if (calendarItem.EndUTC >= calendarItem.StartUTC)
                         {
@@ -592,11 +591,11 @@ namespace DraviBex.Outlook2013
                         {
                             appItem.StartUTC = calendarItem.EndUTC;
                             appItem.EndUTC = calendarItem.EndUTC;
-                            test = "(start>end)";
+                            info = "(start>end)";
                         }
                     }
                     progress = 20;
-                    test = string.Empty;
+                    info = string.Empty;
                 }
                 else
                 //Recurring event
@@ -627,7 +626,7 @@ namespace DraviBex.Outlook2013
                         // PatternStartDate has to be set, despite DATE part of StartTime is different.
                         recPatn.PatternStartDate = calendarItem.StartUTC;
                     }
-                    test = " StartTime: " + recPatn.StartTime.ToString("yyyy-MM-dd HH:mm") + " EndTime: " + recPatn.EndTime.ToString("yyyy-MM-dd HH:mm");
+                    info = " StartTime: " + recPatn.StartTime.ToString("yyyy-MM-dd HH:mm") + " EndTime: " + recPatn.EndTime.ToString("yyyy-MM-dd HH:mm");
                     progress = 40;
                     switch (rec.Frequency.ToLower())
                     {
@@ -675,23 +674,23 @@ namespace DraviBex.Outlook2013
                             if (rec.ByMonthDay != null && rec.ByMonthDay.Count > 0)
                             {
                                 recPatn.DayOfMonth = rec.ByMonthDay[0];
-                                test = test + " ByMonthDay: " + rec.ByMonthDay[0].ToString();
+                                info = info + " ByMonthDay: " + rec.ByMonthDay[0].ToString();
                             }
                             else
-                                test = test + " ByMonthDay: -";
+                                info = info + " ByMonthDay: -";
                             progress = 53;
                             if (rec.ByMonth != null && rec.ByMonth.Count > 0)
                             {
                                 recPatn.MonthOfYear = rec.ByMonth[0];
-                                test = test + " MonthOfYear: " + rec.ByMonth[0].ToString();
+                                info = info + " MonthOfYear: " + rec.ByMonth[0].ToString();
                             }
                             else
-                                test = test + " MonthOfYear: -";
+                                info = info + " MonthOfYear: -";
                             // Outlook counts a yearly interval in months
                             if (rec.Interval > 0)
                                 recPatn.Interval = rec.Interval * 12;
                             progress = 54;
-                            test = string.Empty;
+                            info = string.Empty;
                             break;
                         default:
                             progress = 56;
@@ -710,10 +709,10 @@ namespace DraviBex.Outlook2013
                     }
                     progress = 60;
                     progress = 70;
-                    test = test + " NoEndDate: " + rec.NoEndDate.ToString();
-                    test = test + " Until: " + rec.Until.ToString("yyyy-MM-dd");
-                    test = test + " Count: " + rec.Count.ToString();
-                    System.Diagnostics.Debug.WriteLine(test);
+                    info = info + " NoEndDate: " + rec.NoEndDate.ToString();
+                    info = info + " Until: " + rec.Until.ToString("yyyy-MM-dd");
+                    info = info + " Count: " + rec.Count.ToString();
+                    System.Diagnostics.Debug.WriteLine(info);
                     string logTxt = "* Outlook ID: " + calendarItem.ID + " Title: " + calendarItem.Title + " Recur-String: " + calendarItem.Recurrences[0].Original;
                     logTxt = logTxt + " NoEndDate: " + rec.NoEndDate.ToString();
                     logTxt = logTxt + " Until: " + rec.Until.ToString();
@@ -744,7 +743,7 @@ namespace DraviBex.Outlook2013
                     if (calendarItem.Reminder > 0)
                     {
                         appItem.ReminderSet = true;
-                        appItem.ReminderMinutesBeforeStart = (int)calendarItem.Reminder;
+                        appItem.ReminderMinutesBeforeStart = calendarItem.Reminder;
                     }
                     else
                     {
@@ -770,8 +769,8 @@ namespace DraviBex.Outlook2013
                 {
                     pattern = "Pattern: " + calendarItem.Recurrences[0].Original + " ";
                 }
-                System.Diagnostics.Debug.Print("Error (" + progress.ToString() + ") " + test + " iE: "  + innerException + " Item: " + calendarItem.AsString());
-                Common.Logging.Add(ex, "OutlookCalendar::UpdateCalendarItem2()", "Error (" + progress.ToString() + ") creating/updating Outlook appointment Pattern: '" + pattern + "' info: '" + test + "' iE: '" + innerException +  "'", "Item: " + calendarItem.AsString(), MessageType.Error);
+                System.Diagnostics.Debug.Print("Error (" + progress.ToString() + ") " + info + " iE: "  + innerException + " Item: " + calendarItem.AsString());
+                Common.Logging.Add(ex, "OutlookCalendar::UpdateCalendarItem2()", "Error (" + progress.ToString() + ") creating/updating Outlook appointment Pattern: '" + pattern + "' info: '" + info + "' iE: '" + innerException +  "'", "Item: " + calendarItem.AsString(), MessageType.Error);
                 return new ReturnValue(2, string.Empty);
             }
             return new ReturnValue(appItem);
@@ -918,7 +917,7 @@ namespace DraviBex.Outlook2013
                 int interval = 0;
                 string by_pattern = string.Empty;
                 string[] exDates = new string[0];
-                List<int> by_Month = new List<int>();
+                List<int> by_MonthDay = new List<int>();
                 string id = item.EntryID;
                 string title = item.Subject;
                 DateTime start = item.StartUTC;
@@ -958,12 +957,12 @@ namespace DraviBex.Outlook2013
                         case Outlook.OlRecurrenceType.olRecursMonthly:
                             frequency = "MONTHLY";
                             if (recPat.DayOfMonth > 0)
-                                by_Month.Add(recPat.DayOfMonth);
+                                by_MonthDay.Add(recPat.DayOfMonth);
                             break;
                         case Outlook.OlRecurrenceType.olRecursYearly:
                             frequency = "YEARLY";
                             if (recPat.DayOfMonth > 0)
-                                by_Month.Add(recPat.DayOfMonth);
+                                by_MonthDay.Add(recPat.DayOfMonth);
                             interval = recPat.Interval / 12;
                             break;
                         case Microsoft.Office.Interop.Outlook.OlRecurrenceType.olRecursMonthNth:
@@ -987,9 +986,6 @@ namespace DraviBex.Outlook2013
                             frequency = "DAILY";
                             break;
                     }
-                    DateTime recurStart = new DateTime(1972,6,8);
-                    recurStart = recPat.PatternStartDate; 
-                    DateTime recurEnd = recPat.PatternEndDate; 
                     if (recPat.NoEndDate)
                     {
                         neverEnd = true;
@@ -1012,7 +1008,7 @@ namespace DraviBex.Outlook2013
                             Original = recPat.ToString(),
                             Until = until,
                             Interval = interval,
-                            ByMonthDay = by_Month,
+                            ByMonthDay = by_MonthDay,
                             NoEndDate = neverEnd,
                             Instance = instance
                         };
@@ -1024,12 +1020,11 @@ namespace DraviBex.Outlook2013
                     location = item.Location;
                 string tzStart = item.StartTimeZone.Name; 
                 string tzEnd = item.EndTimeZone.Name; 
-                DateTime lastModUTC = item.LastModificationTime;
                 if (string.IsNullOrEmpty(title))
                     Common.Logging.Add(null, "OutlookCalendar::Convert2CalendarItem", "Untitled events can cause problems.", "See start UTC time: " + start.ToString("yyyy-MM-dd HH:mm:ss"), MessageType.Warn);
                 int reminder = 0;
                 if (item.ReminderSet) reminder = item.ReminderMinutesBeforeStart; 
-                result = new CalendarItem(id, title, tzStart, start, tzEnd, end, item.AllDayEvent, item.Body, item.CreationTime, lastModUTC, location, list_Recur, folder, reminder);
+                result = new CalendarItem(id, title, tzStart, start, tzEnd, end, item.AllDayEvent, item.Body, item.CreationTime, item.LastModificationTime, location, list_Recur, folder, reminder);
             }
             catch (Exception e)
             {

@@ -35,10 +35,10 @@ namespace DraviBex.Outlook2013
                     return null;
                 }
 
-                MAPIFolder rootCalendarFolder = store.GetDefaultFolder(OlDefaultFolders.olFolderContacts);
-                if (rootCalendarFolder != null)
+                MAPIFolder rootContactFolder = store.GetDefaultFolder(OlDefaultFolders.olFolderContacts);
+                if (rootContactFolder != null)
                 {
-                    List<MAPIFolder> folders = outlookBasics.GetFolders(rootCalendarFolder);
+                    List<MAPIFolder> folders = outlookBasics.GetFolders(rootContactFolder);
                     foreach (MAPIFolder folder in folders)
                     {
                         if (folder != null) ContactFolders.Add(folder.FullFolderPath);
@@ -428,7 +428,7 @@ namespace DraviBex.Outlook2013
 
                 bool workNumberFill = true;
                 bool homeNumberFill = true;
-                bool mobileNumberFill = true;
+                bool companyMainNumberFill = true;
                 bool otherNumberFill = true;
                 foreach (CoIPhoneNumber iPhone in contactItem.Phones)
                 {
@@ -443,7 +443,7 @@ namespace DraviBex.Outlook2013
                             workNumberFill = false;
                             break;
                         case CIRelationShip.Work2:
-                            mobileNumberFill = false;
+                            companyMainNumberFill = false;
                             break;
                         default:
                             otherNumberFill = false;
@@ -490,7 +490,7 @@ namespace DraviBex.Outlook2013
                                 updatedOutlookContactItem.Business2TelephoneNumber = iPhone.PhoneNumber;
                                 doneBusiness2Telephone = true;
                             }
-                            else if (doneCompanyMainNumber == false && mobileNumberFill == true)
+                            else if (doneCompanyMainNumber == false && companyMainNumberFill == true)
                             {
                                 updatedOutlookContactItem.CompanyMainTelephoneNumber = iPhone.PhoneNumber;
                                 doneCompanyMainNumber = true;
@@ -618,8 +618,8 @@ namespace DraviBex.Outlook2013
 
                 updatedOutlookContactItem.Save();
 
-                var contactItemUpdated = updatedOutlookContactItem.LastModificationTime;
-                result = new DateTime(contactItemUpdated.Year, contactItemUpdated.Month, contactItemUpdated.Day, contactItemUpdated.Hour, contactItemUpdated.Minute, contactItemUpdated.Second);
+                var updatedDateTime = updatedOutlookContactItem.LastModificationTime;
+                result = new DateTime(updatedDateTime.Year, updatedDateTime.Month, updatedDateTime.Day, updatedDateTime.Hour, updatedDateTime.Minute, updatedDateTime.Second);
             }
             catch (System.Exception err)
             {
@@ -801,7 +801,7 @@ namespace DraviBex.Outlook2013
                 }
                 bool workNumberFill = true;
                 bool homeNumberFill = true;
-                bool mobileNumberFill = true;
+                bool companyMainNumberFill = true;
                 bool otherNumberFill = true;
                 foreach (CoIPhoneNumber iPhone in contactItem.Phones)
                 {
@@ -816,7 +816,7 @@ namespace DraviBex.Outlook2013
                             workNumberFill = false;
                             break;
                         case CIRelationShip.Work2:
-                            mobileNumberFill = false;
+                            companyMainNumberFill = false;
                             break;
                         default:
                             otherNumberFill = false;
@@ -864,7 +864,7 @@ namespace DraviBex.Outlook2013
                                 newOutlookContact.Business2TelephoneNumber = iPhone.PhoneNumber;
                                 doneBusiness2Telephone = true;
                             }
-                            else if (doneCompanyMainNumber == false && mobileNumberFill == true)
+                            else if (doneCompanyMainNumber == false && companyMainNumberFill == true)
                             {
                                 newOutlookContact.CompanyMainTelephoneNumber = iPhone.PhoneNumber;
                                 doneCompanyMainNumber = true;
