@@ -55,13 +55,12 @@ namespace DraviBex
         {
             int progressCounter = 4;
             int progressMax = 0;
-			int outlookCalendarItemNumber = 0;
 			int errorCode = 0;
-            string outlookItem = string.Empty;
+            string itemText = string.Empty;
 
             try
             {
-                if (!string.IsNullOrEmpty(Settings.Data.GoogleAccount) == false)
+                if (string.IsNullOrEmpty(Settings.Data.GoogleAccount))
                 {
                     Logging.Add(null, "CalendarSynchronize::SynchronizeCalendarOutlook2Google()",
                             "Syncronization calendars stopped, please define a Google account in configuration.",
@@ -527,7 +526,6 @@ namespace DraviBex
                     Logging.Add(null, "calendarSynchronize::SynchronizeCalendarsOutlook2Google()",
                          "Calendar items in last sync: " + syncStatesCount.ToString(), MessageType.Debug);
 
-                    int maxNumberOfEvents = listGoogleCalendarItems.Count + listOutlookCalendarItems.Count + syncStatesCount;
 
                     errorCode = 60;
 
@@ -541,20 +539,20 @@ namespace DraviBex
                     {
                         errorCode = 500;
 
-                        CalendarItem countOutlookItemInList = listOutlookCalendarItems.Find(p => p.ID == syncStateItem.OutlookID);
+                        CalendarItem outlookItemInList = listOutlookCalendarItems.Find(p => p.ID == syncStateItem.OutlookID);
 
                         errorCode = 505;
 
-                        if (countOutlookItemInList == null) countOutlookItemInList = listOutlookCalendarItemsCheck.Find(p => p.ID == syncStateItem.OutlookID);
+                        if (outlookItemInList == null) outlookItemInList = listOutlookCalendarItemsCheck.Find(p => p.ID == syncStateItem.OutlookID);
 
                         errorCode = 510;
 
-                        CalendarItem countGoogleItemInList = listGoogleCalendarItems.Find(p => p.ID == syncStateItem.GoogleID);
+                        CalendarItem googleItemInList = listGoogleCalendarItems.Find(p => p.ID == syncStateItem.GoogleID);
 
                         errorCode = 515;
 
                         //delete item from sync which searched but not found in both calendars
-                        if (countOutlookItemInList == null && countGoogleItemInList == null)
+                        if (outlookItemInList == null && googleItemInList == null)
                         {
                             errorList.Add(syncStateItem.GoogleID);
 
@@ -566,7 +564,7 @@ namespace DraviBex
                         errorCode = 520;
 
                         //search google in list
-                        if (countOutlookItemInList == null)
+                        if (outlookItemInList == null)
                         {
                             if (blnSynchronizeOutlook2Google)
                             {
@@ -599,7 +597,7 @@ namespace DraviBex
                                     {
                                         errorCode = 545;
 
-                                        deleted = _GoogleCalendarSync.DeleteCalendarItem(syncStateItem.GoogleID, countGoogleItemInList.FolderOrCalendarID);
+                                        deleted = _GoogleCalendarSync.DeleteCalendarItem(syncStateItem.GoogleID, googleItemInList.FolderOrCalendarID);
 
                                         ++errorCounter2;
 
@@ -613,7 +611,7 @@ namespace DraviBex
                                                    "Google calendar item deleted.", title +
                                                    "Google ID: " + syncStateItem.GoogleID, MessageType.Debug);
 
-                                        listGoogleCalendarItems.Remove(countGoogleItemInList);
+                                        listGoogleCalendarItems.Remove(googleItemInList);
 
                                         errorList.Add(syncStateItem.GoogleID);
                                     }
@@ -623,7 +621,7 @@ namespace DraviBex
                             }
                         }
 
-                        if (countGoogleItemInList == null)
+                        if (googleItemInList == null)
                         {
                             errorCode = 560;
 
@@ -637,19 +635,18 @@ namespace DraviBex
                                 {
                                     errorCode = 565;
 
-                                    string fromFolderOutlook = countOutlookItemInList.FolderOrCalendarID;
 
                                     if (OutlookCalendar.MoveToTrashFolderCalendarItem(syncStateItem.OutlookID, false))
                                     {
                                         errorCode = 570;
 
-                                        listOutlookCalendarItems.Remove(countOutlookItemInList);
+                                        listOutlookCalendarItems.Remove(outlookItemInList);
 
                                         errorList.Add(syncStateItem.OutlookID);
 
                                         Logging.Add(null, "calendarSynchronize::SynchronizeCalendarsOutlook2Google()",
                                                "Outlook calendar item deleted.",
-                                               "Title: " + countOutlookItemInList.Title + " start(utc):" + countOutlookItemInList.StartUTC.ToString(), MessageType.Debug);
+                                               "Title: " + outlookItemInList.Title + " start(utc):" + outlookItemInList.StartUTC.ToString(), MessageType.Debug);
                                     }
                                     else
                                     {
@@ -658,8 +655,8 @@ namespace DraviBex
                                         if (OutlookCalendar.DeleteCalendarItem(syncStateItem.OutlookID, false))
                                         {
                                             Logging.Add(null, "calendarSynchronize::SynchronizeCalendarsOutlook2Google()",
-                                                  "Deleting Outlook calendar item failed.", "Title: " + countOutlookItemInList.Title +
-                                                  " start(utc):" + countOutlookItemInList.StartUTC.ToString(), MessageType.Info);
+                                                  "Deleting Outlook calendar item failed.", "Title: " + outlookItemInList.Title +
+                                                  " start(utc):" + outlookItemInList.StartUTC.ToString(), MessageType.Info);
                                         }
                                     }
                                 }
@@ -668,18 +665,17 @@ namespace DraviBex
 
                         errorCode = 580;
 
-                        if (countOutlookItemInList != null && countGoogleItemInList != null)
+                        if (outlookItemInList != null && googleItemInList != null)
                         {
                             // allready in sync
-                            if (countOutlookItemInList.LastUpdated == syncStateItem.OutlookUpdate &&
-                                countGoogleItemInList.LastUpdated == syncStateItem.GoogleUpdate)
+                            if (outlookItemInList.LastUpdated == syncStateItem.OutlookUpdate &&
+                                googleItemInList.LastUpdated == syncStateItem.GoogleUpdate)
                             {
-                                outlookCalendarItemNumber++;
                                 continue;
                             }
 
                             //update google item if outlook item is newer
-                            if (countOutlookItemInList.LastUpdated > syncStateItem.OutlookUpdate)
+                            if (outlookItemInList.LastUpdated > syncStateItem.OutlookUpdate)
                             {
                                 errorCode = 585;
 
@@ -695,7 +691,7 @@ namespace DraviBex
                                     {
                                         errorCode = 590;
 
-                                        googleUpdateDateTime = _GoogleCalendarSync.UpdateCalenderItem(countGoogleItemInList.ID, countOutlookItemInList, countGoogleItemInList.FolderOrCalendarID);
+                                        googleUpdateDateTime = _GoogleCalendarSync.UpdateCalenderItem(googleItemInList.ID, outlookItemInList, googleItemInList.FolderOrCalendarID);
 
                                         ++errorCounter2;
 
@@ -705,16 +701,16 @@ namespace DraviBex
                                     {
                                         errorCode = 591;
 
-                                        syncState.Update(countOutlookItemInList.ID, countOutlookItemInList.LastUpdated, countGoogleItemInList.ID, (DateTime)googleUpdateDateTime);
+                                        syncState.Update(outlookItemInList.ID, outlookItemInList.LastUpdated, googleItemInList.ID, (DateTime)googleUpdateDateTime);
 
                                         Logging.Add(null, "calendarSynchronize::SynchronizeCalendarsOutlook2Google()",
                                               "Google calendar item updated.",
-                                              "Title: " + countGoogleItemInList.Title + " start(utc):" + countGoogleItemInList.StartUTC.ToString(), MessageType.Debug);
+                                              "Title: " + googleItemInList.Title + " start(utc):" + googleItemInList.StartUTC.ToString(), MessageType.Debug);
                                     }
                                 }
                             }
                             //update outlook item if google item is newer
-                            else if (countGoogleItemInList.LastUpdated > syncStateItem.GoogleUpdate)
+                            else if (googleItemInList.LastUpdated > syncStateItem.GoogleUpdate)
                             {
                                 errorCode = 592;
 
@@ -732,7 +728,7 @@ namespace DraviBex
 
                                         errorCode = 107;
 
-                                        outlookUpdatedDateTime = OutlookCalendar.UpdateItem(countOutlookItemInList.ID, countGoogleItemInList);
+                                        outlookUpdatedDateTime = OutlookCalendar.UpdateItem(outlookItemInList.ID, googleItemInList);
                                     }
                                     else
                                     {
@@ -747,7 +743,7 @@ namespace DraviBex
                                             errorCode = 596;
 
                                             outlookUpdatedDateTime = OutlookCalendar.UpdateItem(oFolder,
-                                                countOutlookItemInList.ID, countGoogleItemInList);
+                                                outlookItemInList.ID, googleItemInList);
                                         }
                                     }
 
@@ -756,9 +752,9 @@ namespace DraviBex
                                     {
                                         Logging.Add(null, "calendarSynchronize::SynchronizeCalendarsOutlook2Google()",
                                                 "Outlook calendar item updated.",
-                                                "Title: " + countGoogleItemInList.Title + " start(utc):" + countGoogleItemInList.StartUTC.ToString(), MessageType.Debug);
+                                                "Title: " + googleItemInList.Title + " start(utc):" + googleItemInList.StartUTC.ToString(), MessageType.Debug);
 
-                                        syncState.Update(countOutlookItemInList.ID, outlookUpdatedDateTime, countGoogleItemInList.ID, countGoogleItemInList.LastUpdated);
+                                        syncState.Update(outlookItemInList.ID, outlookUpdatedDateTime, googleItemInList.ID, googleItemInList.LastUpdated);
                                     }
                                 }
                             }
@@ -771,7 +767,7 @@ namespace DraviBex
                         progressCounter++;
                     }
 
-                    outlookItem = string.Empty;
+                    itemText = string.Empty;
 
                     foreach (string guidError in errorList)
                     {
@@ -804,13 +800,12 @@ namespace DraviBex
 
                             if (outlookItemCheck == null) continue;
 
-                            if (!String.IsNullOrEmpty(outlookItemCheck.Title)) outlookItem = outlookItemCheck.Title;
+                            if (!String.IsNullOrEmpty(outlookItemCheck.Title)) itemText = outlookItemCheck.Title;
 
                             errorCode = 634;
 
-                            DateTime chechingDateValue = outlookItemCheck.StartUTC;
 
-                            outlookItem = outlookItem + " Start: " + outlookItemCheck.StartUTC.ToLocalTime().ToString();
+                            itemText = itemText + " Start: " + outlookItemCheck.StartUTC.ToLocalTime().ToString();
 
                             errorCode = 635;
 
@@ -903,7 +898,7 @@ namespace DraviBex
 
                                 Logging.Add(null, "calendarSynchronize::SynchronizeCalendarsOutlook2Google()",
                                 "Error1(" + errorCode.ToString() + ") in syncronization calendars. Exception: " + exceptionMessage,
-                                 "Outlook item: " + outlookItem, MessageType.Warning);
+                                 "Outlook item: " + itemText, MessageType.Warning);
                             }
 
                         }
@@ -940,13 +935,12 @@ namespace DraviBex
 
                                     errorCode = 730;
 
-                                    if (!String.IsNullOrEmpty(googleItem.Title)) outlookItem = googleItem.Title;
+                                    if (!String.IsNullOrEmpty(googleItem.Title)) itemText = googleItem.Title;
 
                                     errorCode = 735;
 
-                                    DateTime chechingDateValue = googleItem.StartUTC;
 
-                                    outlookItem = outlookItem + " Start: " + googleItem.StartUTC.ToLocalTime().ToString();
+                                    itemText = itemText + " Start: " + googleItem.StartUTC.ToLocalTime().ToString();
 
                                     try
                                     {
@@ -1105,7 +1099,7 @@ namespace DraviBex
                                         }
                                         Logging.Add(null, "CalendarSynchronize::SynchronizeCalendarsOutlook2Google()",
                                         "Error2(" + errorCode.ToString() + ") in syncronization calendars. Exception: " + exceptionMessage,
-                                         "Google item: " + outlookItem, MessageType.Warning);
+                                         "Google item: " + itemText, MessageType.Warning);
                                     }
 
                                 }
@@ -1115,10 +1109,8 @@ namespace DraviBex
                 }
                 else
                 {
-                    string account1 = Settings.Data.GoogleAccount;
-
                     frmMessageBox _frmMessageBox = new frmMessageBox(_TextResources.GetTextResource("frmMessageBox_AuthErrGoogle"),
-                                _TextResources.GetTextResource("frmMessageBox_AuthErrGoogleT1") + " Account: '" + account1 + "'",
+                                _TextResources.GetTextResource("frmMessageBox_AuthErrGoogleT1") + " Account: '" + Settings.Data.GoogleAccount + "'",
                                  _TextResources.GetTextResource("frmMessageBox_AuthErrGoogleT2"),
                                  _TextResources.GetTextResource("frmMessageBox_AuthErrGoogleLink"),
                                  _TextResources.GetTextResource("frmMessageBox_Cancel"), false, string.Empty, false, string.Empty);
@@ -1127,7 +1119,7 @@ namespace DraviBex
                 }
 
 
-                outlookItem = string.Empty;
+                itemText = string.Empty;
 
                 errorCode = 900;
 
@@ -1151,7 +1143,7 @@ namespace DraviBex
                     if (exp.InnerException != null) exceptionMessage = exceptionMessage + " / " + exp.InnerException.Message;
                 }
                 Logging.Add(null, "calendarSynchronize::SynchronizeCalendarsOutlook2Google()", "Error3(" + errorCode.ToString() +
-                    ") in syncronization calendars. Exception: " + exceptionMessage, "Item: " + outlookItem, MessageType.Warning);
+                    ") in syncronization calendars. Exception: " + exceptionMessage, "Item: " + itemText, MessageType.Warning);
 
             }
         }
@@ -1185,7 +1177,6 @@ namespace DraviBex
 
                 if (!String.IsNullOrEmpty(calendarItem.Title)) item = calendarItem.Title;
 
-                DateTime chechingDateValue = calendarItem.StartUTC;
 
                 item = item + " StartUtc: " + calendarItem.StartUTC.ToString("yyyy-MM-dd HH:mm:ss");
 
