@@ -42,7 +42,7 @@ namespace DraviBex.Forms
 
         public void Set()
         {
-            int index = 0;
+            int counter = 0;
 
             cmbGoogleContactLabelFromOutlook.Items.Clear();
             cmbGoogleContactLabelsToOutlook.Items.Clear();
@@ -61,11 +61,11 @@ namespace DraviBex.Forms
                     bool IsChecked = (GoogleContactLabelsToOutlook.Find(p => p == group.V)) != null;
                     
                     cmbGoogleContactLabelsToOutlook.Items.Add(group.V, IsChecked);
-                    if (IsChecked) index++;
+                    if (IsChecked) counter++;
                 }
             }
 
-            if (index == 0)
+            if (counter == 0)
                 if (cmbGoogleContactLabelsToOutlook.Items.Count > 0)
                     cmbGoogleContactLabelsToOutlook.SetItemChecked(0, true);
 
@@ -93,8 +93,7 @@ namespace DraviBex.Forms
             {
                 if (cmbGoogleContactLabelFromOutlook.SelectedItem != null)
                 {
-                    String Group = cmbGoogleContactLabelFromOutlook.SelectedItem.ToString();
-                    GoogleContactLabelFromOutlook = Group;
+                    GoogleContactLabelFromOutlook = cmbGoogleContactLabelFromOutlook.SelectedItem.ToString();
                 }
                 else GoogleContactLabelFromOutlook = "No Label";
 
@@ -110,8 +109,7 @@ namespace DraviBex.Forms
                         {
                             if (l != null)
                             {
-                                String Group = l.ToString();
-                                GoogleContactLabelsToOutlook.Add(Group);
+                                GoogleContactLabelsToOutlook.Add(l.ToString());
                             }
                         }
                     }

@@ -167,10 +167,10 @@ namespace DraviBex.Forms
                                 string calendarText = calendarName.ToString();
                                 String calendarWithoutAccessRole = calendarText.Substring(0, calendarText.LastIndexOf("("));
 
-                                GoogleCalendarInfo calendarId = GoogleCalendars.Find(p => p.Summary == calendarWithoutAccessRole);
-                                if (calendarId != null)
-                                    if (!GoogleCalendarsToOutlook.Contains(calendarId.ID))
-                                        GoogleCalendarsToOutlook.Add(calendarId.ID);
+                                GoogleCalendarInfo calendarInfo = GoogleCalendars.Find(p => p.Summary == calendarWithoutAccessRole);
+                                if (calendarInfo != null)
+                                    if (!GoogleCalendarsToOutlook.Contains(calendarInfo.ID))
+                                        GoogleCalendarsToOutlook.Add(calendarInfo.ID);
                             }
                         }
                     }

@@ -83,8 +83,7 @@ namespace DraviBex.Forms
             }
             else
             {
-                string Text = "Synchronisation Kalender deaktiviert. / Calendar sync deactivated.";
-                summary = Text;
+                summary = "Synchronisation Kalender deaktiviert. / Calendar sync deactivated.";
             }
 
             summary += newLine + newLine;
@@ -112,9 +111,9 @@ namespace DraviBex.Forms
                 
 
                 string outlookToGoogle = _TextResources.GetTextResource("frmWizard1_90_Text7") + " ";
-                foreach (string folders in OutlookContactFoldersToGoogle)
+                foreach (string contactFolder in OutlookContactFoldersToGoogle)
                 {
-                    option = ListDisplaynameWithFullPathOutlookContact.Find(p => p.FullPath == folders);
+                    option = ListDisplaynameWithFullPathOutlookContact.Find(p => p.FullPath == contactFolder);
                     if (option != null)
                     {
                         outlookToGoogle += "'" + option.Displayname + "' ";
@@ -129,8 +128,7 @@ namespace DraviBex.Forms
             }
             else
             {
-                string Text = "Synchronisation Kontakte deaktiviert. / Contacts sync deactivated.";
-                summary += Text;
+                summary += "Synchronisation Kontakte deaktiviert. / Contacts sync deactivated.";
             }
 
             lblSummary.Text = summary;

@@ -48,22 +48,22 @@ namespace DraviBex.Forms
                 }
                 this.lblGoogleAccount.Text = _TextResources.GetTextResource("frmWizard1_15_Text2") + " '" + GoogleAccount + "'.";
 
-                var task = System.Threading.Tasks.Task.Run(() =>
+                System.Threading.Tasks.Task.Run(() =>
                 {
                     // Optain rights to access Google services for the specific account
                     int access = 0;
                     if (SyncCal)
                     {
-                        GoogleHandler.GoogleCalendar GC = new GoogleHandler.GoogleCalendar(new Settings());
-                        if (GC.Connect(GoogleAccount))
-                            if (GC.CheckGetCalendarItems("primary")) access++;
+                        GoogleHandler.GoogleCalendar googleCalendar = new GoogleHandler.GoogleCalendar(new Settings());
+                        if (googleCalendar.Connect(GoogleAccount))
+                            if (googleCalendar.CheckGetCalendarItems("primary")) access++;
                     }
 
                     if (SyncCon)
                     {
-                        GoogleHandler.GoogleContactPeopleApi GCo = new GoogleHandler.GoogleContactPeopleApi(new Settings());
-                        if (GCo.Connect(GoogleAccount))
-                            if (GCo.CheckGetContactItems()) access += 2;
+                        GoogleHandler.GoogleContactPeopleApi googleContacts = new GoogleHandler.GoogleContactPeopleApi(new Settings());
+                        if (googleContacts.Connect(GoogleAccount))
+                            if (googleContacts.CheckGetContactItems()) access += 2;
                     }
 
                     string activationMessage = string.Empty;
