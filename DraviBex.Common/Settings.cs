@@ -20,7 +20,7 @@ namespace DraviBex.Common
         }
 
         /// <summary>
-        /// The folder of the add-in's files, built as the existing code builds it.
+        /// The folder of the add-in's files.
         /// </summary>
         public static string Folder => Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\DraviBex\\";
 

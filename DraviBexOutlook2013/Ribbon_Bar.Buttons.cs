@@ -1,7 +1,7 @@
 namespace DraviBexOutlook2013
 {
     /// <summary>
-    /// The buttons Ribbon_Bar.Designer.cs creates (its generated declarations are missing).
+    /// The buttons Ribbon_Bar.Designer.cs creates.
     /// </summary>
     partial class Ribbon_Bar
     {

@@ -24,7 +24,7 @@ namespace DraviBexOutlook2013
             isSyncNow = false;
             syncContactsComplete = false;
             syncCalendarComplete = false;
-            timer = 0;
+            minuteCounter = 0;
             AppTimeZoneInfo = TimeZoneInfo.Local;
             googleSyncAtStartupDone = false;
             missing = Type.Missing;
@@ -58,7 +58,7 @@ namespace DraviBexOutlook2013
         {
             if (!googleSyncAtStartupDone)
             {
-                if (timer > 0)
+                if (minuteCounter > 0)
                 {
                     googleSyncAtStartupDone = true;
                     string strGoogleSyncAtStartup = _Settings.GetString("GoogleSyncAtStartup", "");
@@ -69,9 +69,9 @@ namespace DraviBexOutlook2013
                     }
                 }
             }
-            if (timer >= 60)
+            if (minuteCounter >= 60)
             {
-                timer = 0;
+                minuteCounter = 0;
                 string strGoogleSyncAtTimeInterval = _Settings.GetString(Key.GoogleSyncAtTimeInterval, "");
                 strGoogleSyncAtTimeInterval = strGoogleSyncAtTimeInterval.ToLower();
                 if (strGoogleSyncAtTimeInterval == "true")
@@ -80,7 +80,7 @@ namespace DraviBexOutlook2013
                     SyncNow();
                 }
             }
-            timer++;
+            minuteCounter++;
         }
 
         private void _ribbonBar_OnSyncConfiguration()
@@ -100,13 +100,13 @@ namespace DraviBexOutlook2013
 
         private void _ribbonBar_OnSyncNow()
         {
-            timer = 1;
+            minuteCounter = 1;
             SyncNow();
         }
 
         private void SyncNow()
         {
-            Task T = Task.Run(() =>
+            Task.Run(() =>
            {
                WebAccess wa = new WebAccess();
                string strAppName = Key.Application;
@@ -120,7 +120,7 @@ namespace DraviBexOutlook2013
                    {
                        syncCalendarComplete = false;
                        syncContactsComplete = false;
-                       _ribbonBar.SetImage(0);
+                       _ribbonBar.SetImage(RepeatStatus.RepeatStatusInit);
                        _ribbonBar.SetState("Init");
                        Logging.Add(null, "DraviBexOutlook2013::SyncNow()", "Version: " + Environment_GetAddInVersion(), MessageType.Information);
                        step = 10;
@@ -296,23 +296,23 @@ namespace DraviBexOutlook2013
             switch (type)
             {
                 case 11:
-                    _ribbonBar.SetImage(5);
+                    _ribbonBar.SetImage(RepeatStatus.RepeatStatusGoogle);
                     strText = "Cal ";
                     break;
                 case 12:
-                    _ribbonBar.SetImage(7);
+                    _ribbonBar.SetImage(RepeatStatus.RepeatStatusOutlook);
                     strText = "Cal ";
                     break;
                 case 21:
-                    _ribbonBar.SetImage(5);
+                    _ribbonBar.SetImage(RepeatStatus.RepeatStatusGoogle);
                     strText = "Con ";
                     break;
                 case 22:
-                    _ribbonBar.SetImage(7);
+                    _ribbonBar.SetImage(RepeatStatus.RepeatStatusOutlook);
                     strText = "Con ";
                     break;
                 default:
-                    _ribbonBar.SetImage(4);
+                    _ribbonBar.SetImage(RepeatStatus.RepeatStatusSync);
                     break;
             }
             if (maxIndex > 0)
@@ -327,7 +327,7 @@ namespace DraviBexOutlook2013
                 _ribbonBar.SetState(_TextResources.GetTextResource("Ribbon_btnState_Label"));
                 List<LoggingData> listwarn = Logging.GetLog().FindAll(p => p.Messagetype == MessageType.Error);
                 if (listwarn.Count == 0)
-                    _ribbonBar.SetImage(1);
+                    _ribbonBar.SetImage(RepeatStatus.RepeatStatusOk);
                 if (listwarn.Count > 0)
                     _ribbonBar.SetImage(3);
             }

@@ -24,7 +24,7 @@ namespace DraviBexOutlook2013
         bool syncCalendarComplete = false;
         List<string> _TextResources = new List<string>();
 
-        int timer = 0;
+        int minuteCounter = 0;
         TimeZoneInfo AppTimeZoneInfo = TimeZoneInfo.Local;
         bool googleSyncAtStartupDone = false;
 
@@ -66,7 +66,7 @@ namespace DraviBexOutlook2013
             _ribbonBar.OnSyncNow += _ribbonBar_OnSyncNow;
             _ribbonBar.OnSyncConfiguration += _ribbonBar_OnSyncConfiguration;
             _ribbonBar.OnAboutBox += _ribbonBar_OnAboutBox;
-            _ribbonBar.SetImage(0);
+            _ribbonBar.SetImage(RepeatStatus.RepeatStatusInit);
 
             System.Timers.Timer aTimer = new System.Timers.Timer(58000);
             aTimer.Elapsed += Timer_Elapsed;
@@ -115,7 +115,7 @@ namespace DraviBexOutlook2013
             // sync google at startup
             if (!googleSyncAtStartupDone)
             {
-                if (timer > 0)
+                if (minuteCounter > 0)
                 {
                     googleSyncAtStartupDone = true;
                     string st = apSetting.GetString("GoogleSyncAtStartup", "").ToLower();
@@ -124,16 +124,16 @@ namespace DraviBexOutlook2013
                 }
             }
 
-            if (timer > 59)
+            if (minuteCounter > 59)
             {
-                timer = 0;
+                minuteCounter = 0;
                 if (apSetting.GetString(Key.GoogleSyncAtTimeInterval, "").ToLower() == "true")
                 {
                     Logging.Add(null, "DraviBexOutlook2013::Timer_Elapsed()", "Cyclic synchronization started.", MessageType.Info);
                     SyncNow();
                 }
             }
-            timer++;
+            minuteCounter++;
         }
         private void _ribbonBar_OnSyncConfiguration()
         {
@@ -147,7 +147,7 @@ namespace DraviBexOutlook2013
 
         private void _ribbonBar_OnSyncNow()
         {
-            timer = 1; // sync after c in Timer_Elapsed
+            minuteCounter = 1; // sync after c in Timer_Elapsed
             SyncNow();
         }
 
@@ -157,7 +157,7 @@ namespace DraviBexOutlook2013
         /// </summary>
         private void SyncNow()
         {
-            Task t = Task.Run(() => { InnerSyncNow(); });
+            Task.Run(() => { InnerSyncNow(); });
         }
 
 
@@ -175,14 +175,14 @@ namespace DraviBexOutlook2013
                     syncCalendarComplete = false;
                     syncContactsComplete = false;
                     
-                    _ribbonBar.SetImage(0);
+                    _ribbonBar.SetImage(RepeatStatus.RepeatStatusInit);
                     _ribbonBar.SetState("Init");
                     Logging.ResetSyncWithErros();
                     Logging.Add(null, "DraviBexOutlook2013::SyncNow()", "Version: " + Environment_GetAddInVersion(), MessageType.Info);
                     section = 10;
-                    string gac = apSetting.Data.GoogleAccount;
-                    string gcfo = apSetting.GetString(Key.GoogleCalendarFromOutlook,"");
-                    string gclfo = apSetting.GetString(Key.GoogleContactLabelFromOutlook, "");
+                    string googleAccount = apSetting.Data.GoogleAccount;
+                    string calendarName = apSetting.GetString(Key.GoogleCalendarFromOutlook,"");
+                    string contactLabel = apSetting.GetString(Key.GoogleContactLabelFromOutlook, "");
                     bool boolCon = false;
                     string cCon = apSetting.GetString(Key.SynchronizeConEnable, "");
                     if (!bool.TryParse(cCon, out boolCon)) boolCon = true;
@@ -190,7 +190,7 @@ namespace DraviBexOutlook2013
                     cCon = apSetting.GetString(Key.SynchronizeCalEnable, "");
                     if (!bool.TryParse(cCon, out boolCal)) boolCal = true;
 
-                    if ((string.IsNullOrEmpty(gac) || (string.IsNullOrEmpty(gcfo) && boolCal)) || (string.IsNullOrEmpty(gclfo) && boolCon))
+                    if ((string.IsNullOrEmpty(googleAccount) || (string.IsNullOrEmpty(calendarName) && boolCal)) || (string.IsNullOrEmpty(contactLabel) && boolCon))
                     {
                         frmWizard1 frmWizard1 = new frmWizard1(Application);
                         frmWizard1.ShowDialog();
@@ -199,16 +199,16 @@ namespace DraviBexOutlook2013
                             PrepareEMailUnlock();
 
                         apSetting.Read();
-                        gac = apSetting.Data.GoogleAccount;
-                        gcfo = apSetting.GetString(Key.GoogleCalendarFromOutlook, "");
-                        gclfo = apSetting.GetString(Key.GoogleContactLabelFromOutlook, "");
+                        googleAccount = apSetting.Data.GoogleAccount;
+                        calendarName = apSetting.GetString(Key.GoogleCalendarFromOutlook, "");
+                        contactLabel = apSetting.GetString(Key.GoogleContactLabelFromOutlook, "");
                         boolCon = apSetting.GetBool(Key.SynchronizeConEnable, true);
                         boolCal = apSetting.GetBool(Key.SynchronizeCalEnable, true);
 
-                        if ((string.IsNullOrEmpty(gac) || (string.IsNullOrEmpty(gcfo) && boolCal)) || (string.IsNullOrEmpty(gclfo) && boolCon))
+                        if ((string.IsNullOrEmpty(googleAccount) || (string.IsNullOrEmpty(calendarName) && boolCal)) || (string.IsNullOrEmpty(contactLabel) && boolCon))
                         {
                             frmMessageBox frmMessageBox = new frmMessageBox(_TextResources[3], _TextResources[0], _TextResources[2], _TextResources[1], _TextResources[4], false, "", false, "");
-                            DialogResult dr = frmMessageBox.ShowDialog();
+                            frmMessageBox.ShowDialog();
                             Logging.Add(null, "DraviBexOutlook2013::SyncNow()", "Error in configuration, synchronization canceled.", MessageType.Error);
 
 
@@ -321,23 +321,23 @@ namespace DraviBexOutlook2013
             switch (type)
             {
                 case 11:
-                    _ribbonBar.SetImage(5);
+                    _ribbonBar.SetImage(RepeatStatus.RepeatStatusGoogle);
                     state = "Cal ";
                     break;
                 case 12:
-                    _ribbonBar.SetImage(7);
+                    _ribbonBar.SetImage(RepeatStatus.RepeatStatusOutlook);
                     state = "Cal ";
                     break;
                 case 21:
-                    _ribbonBar.SetImage(5);
+                    _ribbonBar.SetImage(RepeatStatus.RepeatStatusGoogle);
                     state = "Con ";
                     break;
                 case 22:
-                    _ribbonBar.SetImage(7);
+                    _ribbonBar.SetImage(RepeatStatus.RepeatStatusOutlook);
                     state = "Con ";
                     break;
                 default:
-                    _ribbonBar.SetImage(4);
+                    _ribbonBar.SetImage(RepeatStatus.RepeatStatusSync);
                     break;
             }
             
@@ -359,7 +359,7 @@ namespace DraviBexOutlook2013
                 }
                 else
                 {
-                    _ribbonBar.SetImage(1);
+                    _ribbonBar.SetImage(RepeatStatus.RepeatStatusOk);
                     
                 }          
                 Logging.ResetSyncWithErros();

@@ -1,5 +1,4 @@
-// The fields ThisAddIn.4.cs uses (the other versions of the add-in class, left out of the build, declared them),
-// and the one Globals.ThisAddIn uses (VSTO generates it).
+// The fields ThisAddIn.4.cs uses, and the one Globals.ThisAddIn uses (VSTO generates it).
 using System;
 using System.Collections.Generic;
 using DraviBex.Common;
@@ -18,7 +17,7 @@ namespace DraviBexOutlook2013
         private readonly object syncLock = new object();
         private bool syncCalendarComplete = false;
         private bool syncContactsComplete = false;
-        private int timer = 0;
+        private int minuteCounter = 0;
         private bool googleSyncAtStartupDone = false;
         private Ribbon_Bar _ribbonBar;
     }

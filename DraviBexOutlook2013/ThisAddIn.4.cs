@@ -115,7 +115,7 @@ namespace DraviBexOutlook2013
         void Timer_Elapsed(object sender, ElapsedEventArgs e)
         {
             // Sync with google when user starts outlook.
-            if (!googleSyncAtStartupDone && timer > 0)
+            if (!googleSyncAtStartupDone && minuteCounter > 0)
             {
                 googleSyncAtStartupDone = true;
                 string content = _Settings.GetString("GoogleSyncAtStartup", "");
@@ -126,9 +126,9 @@ namespace DraviBexOutlook2013
             }
 
             // Cyclic sync with google.
-            if (timer > 59)
+            if (minuteCounter > 59)
             {
-                timer = 0;
+                minuteCounter = 0;
                 string content = _Settings.GetString(Key.GoogleSyncAtTimeInterval, "");
                 if (content.ToLower() == "true")
                 {
@@ -139,7 +139,7 @@ namespace DraviBexOutlook2013
                     SyncNow();
                 }
             }
-            timer++;
+            minuteCounter++;
         }
 
         void _ribbonBar_OnSyncConfiguration()
@@ -155,13 +155,13 @@ namespace DraviBexOutlook2013
 
         void _ribbonBar_OnSyncNow()
         {
-            timer = 1;
+            minuteCounter = 1;
             SyncNow();
         }
 
         void SyncNow()
         {
-            var result = Task.Run(() => SyncNow_Internal());
+            Task.Run(() => SyncNow_Internal());
         }
 
         void SyncNow_Internal()

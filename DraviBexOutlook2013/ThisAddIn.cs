@@ -24,7 +24,7 @@ namespace DraviBexOutlook2013
         private readonly object syncLock = new object();
         private bool syncContactsComplete = false;
         private bool syncCalendarComplete = false;
-        private int timer = 36;
+        private int minuteCounter = 36;
         private System.TimeZoneInfo AppTimeZoneInfo = TimeZoneInfo.Local;
         private async void AsyncFunction()
         {
@@ -63,7 +63,7 @@ namespace DraviBexOutlook2013
     
         private void Timer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            if(timer==0)
+            if(minuteCounter==0)
             {
                 // Cyclic Sync.  
                 if (_Settings.GetString(Key.GoogleSyncAtTimeInterval, "").ToLower() == "true")
@@ -72,8 +72,8 @@ namespace DraviBexOutlook2013
                     SyncNow();
                 }
             }
-            timer++;
-            if (timer > 59) timer = 0;
+            minuteCounter++;
+            if (minuteCounter > 59) minuteCounter = 0;
         }
 
         private void _ribbonBar_OnSyncConfiguration()
@@ -85,14 +85,13 @@ namespace DraviBexOutlook2013
 
         private void _ribbonBar_OnSyncNow()
         {
-            timer = 1;
+            minuteCounter = 1;
             SyncNow();
         }
 
         private void SyncNow()
         {
 
-        ThisAddIn thisaddin = this;
             Task.Run
             (
                 async () =>
@@ -109,14 +108,14 @@ namespace DraviBexOutlook2013
                         {
                             syncCalendarComplete = false;
                             syncContactsComplete = false;
-                            this._ribbonBar.SetImage(0);
+                            this._ribbonBar.SetImage(RepeatStatus.RepeatStatusInit);
                             this._ribbonBar.SetState("Init");
-                            DraviBex.Common.Logging.Add(null, "DraviBexOutlook2013::SyncNow()", "Version: " + thisaddin.Environment_GetAddInVersion(), MessageType.INFO);
+                            DraviBex.Common.Logging.Add(null, "DraviBexOutlook2013::SyncNow()", "Version: " + this.Environment_GetAddInVersion(), MessageType.INFO);
                             // Configuration at firststart.  
                             iErrorCode = 10;
                             if (string.IsNullOrEmpty(this._Settings.GoogleAccount))
                             {
-                                frmWizard1 wizard = new frmWizard1(thisaddin.Application, this._Settings, this._TextResources);
+                                frmWizard1 wizard = new frmWizard1(this.Application, this._Settings, this._TextResources);
                                 wizard.ShowDialog();
                                 wizard = null;
                             }
@@ -150,17 +149,17 @@ namespace DraviBexOutlook2013
                             iErrorCode = 45;
                             List<P> parameters = new List<P>();
                             parameters.Add(new P("get", Key.SyncCount));
-                            parameters.Add(new P(Key.Version, thisaddin.Environment_GetAddInVersion()));
+                            parameters.Add(new P(Key.Version, this.Environment_GetAddInVersion()));
                             WebAccess wa = new WebAccess();
                             wa.OnTransferEnvironment += new WebAccess.TransferEnvironmentEventHandler(Wa_OnTransferEnvironment);
-                            wa.TransferEnvironment(new DraviBex.Common.Client(0, Key.Application, thisaddin._Settings.GetString(Key.License, ""), parameters));
+                            wa.TransferEnvironment(new DraviBex.Common.Client(0, Key.Application, this._Settings.GetString(Key.License, ""), parameters));
                             
                             // Calendar 
                             iErrorCode = 50;
                             if (synchronizeCalEnable)
                             {
-                                CalendarSyncronize cas = new CalendarSyncronize(thisaddin.Application, this._Settings, thisaddin.AppTimeZoneInfo, this._TextResources);
-                                cas.OnSendState += new CalendarSyncronize.OnSendStateEventHandler(thisaddin.Cas_OnSendState);
+                                CalendarSyncronize cas = new CalendarSyncronize(this.Application, this._Settings, this.AppTimeZoneInfo, this._TextResources);
+                                cas.OnSendState += new CalendarSyncronize.OnSendStateEventHandler(this.Cas_OnSendState);
                                 cas.SyncronizeCalendarOutlook2Google();
                                 cas = null;
                             }
@@ -168,14 +167,14 @@ namespace DraviBexOutlook2013
                             {
                                 Logging.Add(null, "DraviBexOutlook2013::SyncNow()", "Calendar Sync disabled by configuration", MessageType.INFO);
                                 this.syncCalendarComplete = true;
-                                thisaddin.SetState((int)SyncronizeState.CALENDAR_PUT_GOOGLE, 100, 100);
+                                this.SetState((int)SyncronizeState.CALENDAR_PUT_GOOGLE, 100, 100);
                             }
                             // Contacts
                             iErrorCode = 60;
                             if (synchronizeConEnable)
                             {
-                                ContactSyncronize cos = new ContactSyncronize(thisaddin.Application, this._Settings, thisaddin._TextResources);
-                                cos.OnSendState += new ContactSyncronize.OnSendStateEventHandler(thisaddin.Cos_OnSendState);
+                                ContactSyncronize cos = new ContactSyncronize(this.Application, this._Settings, this._TextResources);
+                                cos.OnSendState += new ContactSyncronize.OnSendStateEventHandler(this.Cos_OnSendState);
                                 cos.SyncronizeContactsOutlook2Google();
                                 cos = null;
                             }
@@ -183,9 +182,9 @@ namespace DraviBexOutlook2013
                             {
                                 Logging.Add(null, "DraviBexOutlook2013::SyncNow()", "Contact Sync disabled by configuration", MessageType.INFO);
                                 this.syncContactsComplete = true;
-                                thisaddin.SetState((int)SyncronizeState.CONTACTS_PUT_GOOGLE, 100, 100);
+                                this.SetState((int)SyncronizeState.CONTACTS_PUT_GOOGLE, 100, 100);
                             }
-                            thisaddin.isSyncNow = false;
+                            this.isSyncNow = false;
                             webAccess_end.TransferLogging(application_end, key);
                             DraviBex.Common.Logging.WriteLogFile();
 
@@ -202,10 +201,10 @@ namespace DraviBexOutlook2013
                     {
                         Logging.Add(ex, "ThisAddIn::SyncNow()",
                                 "Error[" + iErrorCode.ToString() + "] in syncronization.", MessageType.ERROR);
-                        thisaddin.isSyncNow = false;
+                        this.isSyncNow = false;
                         this.syncCalendarComplete = true;
                         this.syncContactsComplete = true;
-                        thisaddin.SetState((int)SyncronizeState.CONTACTS_PUT_GOOGLE, 100, 100);
+                        this.SetState((int)SyncronizeState.CONTACTS_PUT_GOOGLE, 100, 100);
                     }
                     webAccess_end.TransferLogging(application_end, key);
                     DraviBex.Common.Logging.WriteLogFile();
@@ -258,23 +257,23 @@ namespace DraviBexOutlook2013
             switch (type)
             {
                 case (int)SyncronizeState.CALENDAR_GET_GOOGLE:
-                    _ribbonBar.SetImage(5);
+                    _ribbonBar.SetImage(RepeatStatus.RepeatStatusGoogle);
                     state = "Cal ";
                     break;
                 case (int)SyncronizeState.CALENDAR_PUT_GOOGLE:
-                    _ribbonBar.SetImage(7);
+                    _ribbonBar.SetImage(RepeatStatus.RepeatStatusOutlook);
                     state = "Cal ";
                     break;
                 case (int)SyncronizeState.CONTACTS_GET_GOOGLE:
-                    _ribbonBar.SetImage(5);
+                    _ribbonBar.SetImage(RepeatStatus.RepeatStatusGoogle);
                     state = "Con ";
                     break;
                 case (int)SyncronizeState.CONTACTS_PUT_GOOGLE:
-                    _ribbonBar.SetImage(7);
+                    _ribbonBar.SetImage(RepeatStatus.RepeatStatusOutlook);
                     state = "Con ";
                     break;
                 default:
-                    _ribbonBar.SetImage(4);
+                    _ribbonBar.SetImage(RepeatStatus.RepeatStatusSync);
                     break;
             }
             if (maxIndex > 0) state += (index * 100 / maxIndex).ToString() + "%";
@@ -285,7 +284,7 @@ namespace DraviBexOutlook2013
             {
                 _ribbonBar.SetState( _TextResources.GetTextResource("Ribbon_btnState_Label"));
                 List<LoggingData> listSevereError = Logging.GetLog().FindAll(p => p.Messagetype == MessageType.ERROR);
-                if(listSevereError.Count == 0) _ribbonBar.SetImage(1);
+                if(listSevereError.Count == 0) _ribbonBar.SetImage(RepeatStatus.RepeatStatusOk);
                 if(listSevereError.Count > 0) _ribbonBar.SetImage(3);
             }
         }

@@ -3,7 +3,7 @@ using System.Drawing;
 namespace DraviBexOutlook2013.Properties
 {
     /// <summary>
-    /// The ribbon's images (the first commit has no image files): one blank placeholder for each name, created once.
+    /// The ribbon's images: one blank placeholder for each name, created once.
     /// </summary>
     internal static class Resources
     {

@@ -1,6 +1,6 @@
 // Stands in for Outlook itself (Microsoft.Office.Interop.Outlook: Application, NameSpace, Stores, Store, Folders,
 // MAPIFolder/Folder, Items). The stores live in memory, loaded from one JSON data file and written back after every
-// change (Save, Delete, Move of an item, a new folder) and by Save/Quit. A new data file starts with the default store
+// change (Save, Delete, Move of an item, a new folder) and by Save. A new data file starts with the default store
 // "Outlook" holding the default folders Calendar, Contacts and Deleted Items; full folder paths read "\\Outlook\Calendar".
 using System;
 using System.Collections;

@@ -23,7 +23,7 @@ namespace Microsoft.Office.Tools.Outlook
 
         public event EventHandler Shutdown;
 
-        protected ICachedDataHost DataHost
+        protected ICachedDataProvider DataHost
         {
             get { return null; }
         }

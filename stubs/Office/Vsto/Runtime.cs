@@ -29,7 +29,7 @@ namespace Microsoft.VisualStudio.Tools.Applications.Runtime
     /// <summary>
     /// The cache of data a document keeps for its code. An add-in has none: its DataHost is null.
     /// </summary>
-    public interface ICachedDataHost
+    public interface ICachedDataProvider
     {
         bool IsCacheInitialized { get; }
         void FillCachedData(object hostItem);
